@@ -1,0 +1,329 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Text;
+using Quest.Compare.General.SysInterfaces;
+using Quest.Compare.Schema.Common.PlInterfaces;
+namespace Quest.Compare.Schema.Common.Pl
+{
+  /// <summary>
+  /// Serializable so a whole option set can be copied or persisted; the option values stored in the
+  /// dictionary must be serializable too.
+  /// </summary>
+  [Serializable]
+  public class CNSPLSettings : ICNSPLSettings, ICloneable
+  {
+    /// <summary>
+    /// Holds every option by index; a missing key reads as null from GetOption and as false from
+    /// GetBoolean, so absent and false cannot be told apart through GetBoolean.
+    /// </summary>
+    private Dictionary<PlOptionIdx, object> m_dictOptions = new Dictionary<PlOptionIdx, object>(50);
+
+    public CNSPLSettings() => this.Init();
+
+    /// <summary>
+    /// Seeds the defaults through SetOption, so the SkipMisingTriggers entry also writes
+    /// StrictMisingTriggers as true and the separator passes the type check.
+    /// </summary>
+    private void Init()
+    {
+      this.SetOption(PlOptionIdx.ScriptSeparator, (object) ";");
+      this.SetOption(PlOptionIdx.CreateScript, (object) true);
+      this.SetOption(PlOptionIdx.SqlIndent, (object) true);
+      this.SetOption(PlOptionIdx.SqlPrintUse, (object) true);
+      this.SetOption(PlOptionIdx.SqlUsePrefixes, (object) true);
+      this.SetOption(PlOptionIdx.SqlUseGo, (object) true);
+      this.SetOption(PlOptionIdx.WithCreateDatabaseOption, (object) true);
+      this.SetOption(PlOptionIdx.MsSqlCpPK, (object) false);
+      this.SetOption(PlOptionIdx.SqlUseSchema, (object) false);
+      this.SetOption(PlOptionIdx.ApplyActionsByBundle, (object) false);
+      this.SetOption(PlOptionIdx.DisableForeignKeys, (object) false);
+      this.SetOption(PlOptionIdx.DisableCheckConstraints, (object) false);
+      this.SetOption(PlOptionIdx.SkipMisingTriggers, (object) false);
+      this.SetOption(PlOptionIdx.HideProgress, (object) false);
+      // Enum value kept as spelled by QuotingTypeInd.
+      this.SetOption(PlOptionIdx.CpQuotingType, (object) QuotingTypeInd.Standart);
+      this.SetOption(PlOptionIdx.KeepPK, (object) true);
+      this.SetOption(PlOptionIdx.PersistentMigratedRowsChk, (object) true);
+      this.SetOption(PlOptionIdx.MsSqlCpFile, (object) false);
+      this.SetOption(PlOptionIdx.RuleCreationMethod, (object) false);
+      this.SetOption(PlOptionIdx.SpCreationMethod, (object) false);
+      this.SetOption(PlOptionIdx.SynonymCreationMethod, (object) false);
+      this.SetOption(PlOptionIdx.IndexOptionsDefaultMethod, (object) true);
+      this.SetOption(PlOptionIdx.IndOnUKCreationMethod, (object) false);
+      // ScriptInUnicode holds an Encoding object, not a bool; GetOptionsIndexes reads it with
+      // GetOption for that reason.
+      this.SetOption(PlOptionIdx.ScriptInUnicode, (object) System.Text.Encoding.Unicode);
+      this.SetOption(PlOptionIdx.DefaultCreationMethod, (object) false);
+      this.SetOption(PlOptionIdx.IndOnPKCreationMethod, (object) false);
+      this.SetOption(PlOptionIdx.OptimizeRecreating, (object) true);
+      this.SetOption(PlOptionIdx.ReuseTransNames, (object) true);
+      // Null values are stored as real entries, so ContainsOption is true for them while
+      // TypeOfOption returns null.
+      this.SetOption(PlOptionIdx.ObjectWisePrint, (object) null);
+      this.SetOption(PlOptionIdx.AllObjectWisePrint, (object) null);
+      this.SetOption(PlOptionIdx.PrintObjectWiseScript, (object) null);
+      this.SetOption(PlOptionIdx.PatternSchemaOwner, (object) string.Empty);
+      this.SetOption(PlOptionIdx.PatternTableSchema, (object) string.Empty);
+      this.SetOption(PlOptionIdx.PatternTable, (object) string.Empty);
+      this.SetOption(PlOptionIdx.PatternColumnName, (object) string.Empty);
+      this.SetOption(PlOptionIdx.PatternCommand, (object) string.Empty);
+      this.SetOption(PlOptionIdx.AskBeforeExecute, (object) false);
+      this.SetOption(PlOptionIdx.ForceApplyScriptTemplates, (object) false);
+      this.SetOption(PlOptionIdx.DecalarationsStageForSchema, (object) false);
+      this.SetOption(PlOptionIdx.SkipGrantsForMySql, (object) false);
+      this.SetOption(PlOptionIdx.StartLoggingMessages, (object) true);
+      this.SetOption(PlOptionIdx.IndApplyIndxsInOptDifferentCases, (object) false);
+      this.SetOption(PlOptionIdx.IndApplyIndxsInOptASVol, (object) true);
+      this.SetOption(PlOptionIdx.NoColumnIdentityBreak, (object) false);
+      this.SetOption(PlOptionIdx.NoColumnIdentityBreakSimple, (object) true);
+      this.SetOption(PlOptionIdx.MsSqlCpFK, (object) false);
+      this.SetOption(PlOptionIdx.MsSqlCpChk, (object) false);
+    }
+
+    /// <summary>
+    /// Overrides must keep the derived-option and type rules below, or settings read elsewhere
+    /// drift apart.
+    /// </summary>
+    public virtual void SetOption(PlOptionIdx indOption, object oValue)
+    {
+      switch (indOption)
+      {
+        // StrictMisingTriggers is kept as the inverse of SkipMisingTriggers; setting
+        // StrictMisingTriggers directly is not reverse-synced. A non-bool value throws
+        // InvalidCastException here before anything is stored, and a null value throws
+        // NullReferenceException.
+        case PlOptionIdx.SkipMisingTriggers:
+          bool flag = (bool) oValue;
+          this.SetOption(PlOptionIdx.StrictMisingTriggers, !flag ? (object) true : (object) false);
+          break;
+        // A char separator is stored as its one-character string, so readers can always cast
+        // ScriptSeparator to string; any other type, including null, is rejected.
+        case PlOptionIdx.ScriptSeparator:
+          if (oValue is char)
+          {
+            oValue = (object) oValue.ToString();
+            break;
+          }
+          if (!(oValue is string))
+            throw new ArgumentException("Wrong option type for " + ((object) indOption).ToString(), nameof (oValue));
+          break;
+      }
+      this.m_dictOptions[indOption] = oValue;
+    }
+
+    /// <summary>
+    /// Returns null both for an unknown key and for a key stored as null.
+    /// </summary>
+    public virtual object GetOption(PlOptionIdx indOption) => !this.m_dictOptions.ContainsKey(indOption) ? (object) null : this.m_dictOptions[indOption];
+
+    [DebuggerStepThrough]
+    public virtual bool GetBoolean(PlOptionIdx indOption)
+    {
+      // Unknown options and values that Convert.ToBoolean cannot handle, such as an Encoding or a
+      // non-boolean string, read as false instead of throwing. A null value converts to false too.
+      if (!this.m_dictOptions.ContainsKey(indOption))
+        return false;
+      try
+      {
+        return System.Convert.ToBoolean(this.m_dictOptions[indOption]);
+      }
+      catch
+      {
+        return false;
+      }
+    }
+
+    public virtual bool ContainsOption(PlOptionIdx indOption) => this.m_dictOptions.ContainsKey(indOption);
+
+    public virtual Type TypeOfOption(PlOptionIdx indOption)
+    {
+      return !this.m_dictOptions.ContainsKey(indOption) || this.m_dictOptions[indOption] == null ? (Type) null : this.m_dictOptions[indOption].GetType();
+    }
+
+    /// <summary>
+    /// Only the two synchronization-type modes use any option; in them the creation-method options
+    /// listed below are excluded.
+    /// </summary>
+    public virtual bool IsOptionUsedIn(PlOptionIdx indOption, ManageModeInd indManageMode)
+    {
+      if (indManageMode != ManageModeInd.SchemaSynchronization && indManageMode != ManageModeInd.NetAction)
+        return false;
+      switch (indOption)
+      {
+        case PlOptionIdx.SpCreationMethod:
+        case PlOptionIdx.SynonymCreationMethod:
+        case PlOptionIdx.DefaultCreationMethod:
+        case PlOptionIdx.RuleCreationMethod:
+        case PlOptionIdx.TriggerCreationMethod:
+        case PlOptionIdx.TextImageCreationMethod:
+        case PlOptionIdx.IndexOptionsDefaultMethod:
+          return false;
+        default:
+          return true;
+      }
+    }
+
+    /// <summary>
+    /// Builds the option set shown in the log, in enum order because of the SortedList. The common
+    /// options come first, then only the Oracle or SQL Server specific ones; other targets get just
+    /// the common set. Add throws if a key is listed twice, so each option may appear only once
+    /// across the common part and a case.
+    /// </summary>
+    public virtual SortedList<PlOptionIdx, object> GetOptionsIndexes(DBInd dbIndex)
+    {
+      SortedList<PlOptionIdx, object> optionsIndexes = new SortedList<PlOptionIdx, object>();
+      optionsIndexes.Add(PlOptionIdx.IndOverWrite, (object) this.GetBoolean(PlOptionIdx.IndOverWrite));
+      optionsIndexes.Add(PlOptionIdx.IndIgnoreDupKey, (object) this.GetBoolean(PlOptionIdx.IndIgnoreDupKey));
+      optionsIndexes.Add(PlOptionIdx.IndUnique, (object) this.GetBoolean(PlOptionIdx.IndUnique));
+      optionsIndexes.Add(PlOptionIdx.SkipMisingTriggers, (object) this.GetBoolean(PlOptionIdx.SkipMisingTriggers));
+      optionsIndexes.Add(PlOptionIdx.IndPK, (object) this.GetBoolean(PlOptionIdx.IndPK));
+      optionsIndexes.Add(PlOptionIdx.IndCheckConstraints, (object) this.GetBoolean(PlOptionIdx.IndCheckConstraints));
+      optionsIndexes.Add(PlOptionIdx.IndDefault, (object) this.GetBoolean(PlOptionIdx.IndDefault));
+      optionsIndexes.Add(PlOptionIdx.CreateScript, (object) this.GetBoolean(PlOptionIdx.CreateScript));
+      optionsIndexes.Add(PlOptionIdx.IndProcedures, (object) this.GetBoolean(PlOptionIdx.IndProcedures));
+      optionsIndexes.Add(PlOptionIdx.SqlPrintUse, (object) this.GetBoolean(PlOptionIdx.SqlPrintUse));
+      optionsIndexes.Add(PlOptionIdx.IndApplyIndxsInOptDifferentCases, (object) this.GetBoolean(PlOptionIdx.IndApplyIndxsInOptDifferentCases));
+      optionsIndexes.Add(PlOptionIdx.IndApplyIndxsInOptASVol, (object) this.GetBoolean(PlOptionIdx.IndApplyIndxsInOptASVol));
+      optionsIndexes.Add(PlOptionIdx.SqlIndent, (object) this.GetBoolean(PlOptionIdx.SqlIndent));
+      optionsIndexes.Add(PlOptionIdx.ScriptInUnicode, this.GetOption(PlOptionIdx.ScriptInUnicode));
+      switch (dbIndex)
+      {
+        case DBInd.Oracle:
+          optionsIndexes.Add(PlOptionIdx.OraDisRI, (object) this.GetBoolean(PlOptionIdx.OraDisRI));
+          optionsIndexes.Add(PlOptionIdx.OraDisChk, (object) this.GetBoolean(PlOptionIdx.OraDisChk));
+          optionsIndexes.Add(PlOptionIdx.OraDisRule, (object) this.GetBoolean(PlOptionIdx.OraDisRule));
+          optionsIndexes.Add(PlOptionIdx.OraDisTrg, (object) this.GetBoolean(PlOptionIdx.OraDisTrg));
+          optionsIndexes.Add(PlOptionIdx.OraSkipMissIndes, (object) this.GetBoolean(PlOptionIdx.OraSkipMissIndes));
+          optionsIndexes.Add(PlOptionIdx.OraSkipMissPK, (object) this.GetBoolean(PlOptionIdx.OraSkipMissPK));
+          optionsIndexes.Add(PlOptionIdx.OraSkipMissFK, (object) this.GetBoolean(PlOptionIdx.OraSkipMissFK));
+          optionsIndexes.Add(PlOptionIdx.OraSkipMissUnqiue, (object) this.GetBoolean(PlOptionIdx.OraSkipMissUnqiue));
+          optionsIndexes.Add(PlOptionIdx.OraSkipMissDefaults, (object) this.GetBoolean(PlOptionIdx.OraSkipMissDefaults));
+          optionsIndexes.Add(PlOptionIdx.OraSkipMissChk, (object) this.GetBoolean(PlOptionIdx.OraSkipMissChk));
+          optionsIndexes.Add(PlOptionIdx.OraDelExtraProcObj, (object) this.GetBoolean(PlOptionIdx.OraDelExtraProcObj));
+          break;
+        case DBInd.SQLServer:
+        case DBInd.SQLServer2005:
+          optionsIndexes.Add(PlOptionIdx.MsSqlDisRI, (object) this.GetBoolean(PlOptionIdx.MsSqlDisRI));
+          optionsIndexes.Add(PlOptionIdx.MsSqlDisChk, (object) this.GetBoolean(PlOptionIdx.MsSqlDisChk));
+          optionsIndexes.Add(PlOptionIdx.MsSqlDisRule, (object) this.GetBoolean(PlOptionIdx.MsSqlDisRule));
+          optionsIndexes.Add(PlOptionIdx.MsSqlDisTrg, (object) this.GetBoolean(PlOptionIdx.MsSqlDisTrg));
+          optionsIndexes.Add(PlOptionIdx.MsSqlAnsiNull, (object) this.GetBoolean(PlOptionIdx.MsSqlAnsiNull));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpColStat, (object) this.GetBoolean(PlOptionIdx.MsSqlCpColStat));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpDrIdx, (object) this.GetBoolean(PlOptionIdx.MsSqlCpDrIdx));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpFG, (object) this.GetBoolean(PlOptionIdx.MsSqlCpFG));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpFile, (object) this.GetBoolean(PlOptionIdx.MsSqlCpFile));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpPK, (object) this.GetBoolean(PlOptionIdx.MsSqlCpPK));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpFK, (object) this.GetBoolean(PlOptionIdx.MsSqlCpFK));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpChk, (object) this.GetBoolean(PlOptionIdx.MsSqlCpChk));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpDef, (object) this.GetBoolean(PlOptionIdx.MsSqlCpDef));
+          optionsIndexes.Add(PlOptionIdx.SqlUseSchema, (object) this.GetBoolean(PlOptionIdx.SqlUseSchema));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpUseDB, (object) this.GetBoolean(PlOptionIdx.MsSqlCpUseDB));
+          optionsIndexes.Add(PlOptionIdx.DisableForeignKeys, (object) this.GetBoolean(PlOptionIdx.DisableForeignKeys));
+          optionsIndexes.Add(PlOptionIdx.ApplyActionsByBundle, (object) this.GetBoolean(PlOptionIdx.ApplyActionsByBundle));
+          optionsIndexes.Add(PlOptionIdx.DisableCheckConstraints, (object) this.GetBoolean(PlOptionIdx.DisableCheckConstraints));
+          // The separator is passed through as its stored string, not as a bool.
+          optionsIndexes.Add(PlOptionIdx.ScriptSeparator, this.GetOption(PlOptionIdx.ScriptSeparator));
+          optionsIndexes.Add(PlOptionIdx.ApplyPKasIndex, (object) this.GetBoolean(PlOptionIdx.ApplyPKasIndex));
+          optionsIndexes.Add(PlOptionIdx.KeepPK, (object) this.GetBoolean(PlOptionIdx.KeepPK));
+          optionsIndexes.Add(PlOptionIdx.SkipGrantsForMySql, (object) this.GetBoolean(PlOptionIdx.SkipGrantsForMySql));
+          optionsIndexes.Add(PlOptionIdx.PersistentMigratedRowsChk, (object) this.GetBoolean(PlOptionIdx.PersistentMigratedRowsChk));
+          optionsIndexes.Add(PlOptionIdx.SpCreationMethod, (object) this.GetBoolean(PlOptionIdx.SpCreationMethod));
+          optionsIndexes.Add(PlOptionIdx.SynonymCreationMethod, (object) this.GetBoolean(PlOptionIdx.SynonymCreationMethod));
+          optionsIndexes.Add(PlOptionIdx.IndexOptionsDefaultMethod, (object) this.GetBoolean(PlOptionIdx.IndexOptionsDefaultMethod));
+          optionsIndexes.Add(PlOptionIdx.DefaultCreationMethod, (object) this.GetBoolean(PlOptionIdx.DefaultCreationMethod));
+          optionsIndexes.Add(PlOptionIdx.RuleCreationMethod, (object) this.GetBoolean(PlOptionIdx.RuleCreationMethod));
+          optionsIndexes.Add(PlOptionIdx.IndOnPKCreationMethod, (object) this.GetBoolean(PlOptionIdx.IndOnPKCreationMethod));
+          optionsIndexes.Add(PlOptionIdx.IndOnUKCreationMethod, (object) this.GetBoolean(PlOptionIdx.IndOnUKCreationMethod));
+          optionsIndexes.Add(PlOptionIdx.ForceApplyScriptTemplates, (object) this.GetBoolean(PlOptionIdx.ForceApplyScriptTemplates));
+          optionsIndexes.Add(PlOptionIdx.OptimizeRecreating, (object) this.GetBoolean(PlOptionIdx.OptimizeRecreating));
+          break;
+      }
+      return optionsIndexes;
+    }
+
+    /// <summary>
+    /// Shallow copy: values are shared by reference, so a mutable value such as the Encoding is the
+    /// same object in both. The new instance first runs Init, then every key of this instance
+    /// overwrites its default.
+    /// </summary>
+    public virtual object Clone()
+    {
+      CNSPLSettings cnsplSettings = new CNSPLSettings();
+      foreach (PlOptionIdx key in this.m_dictOptions.Keys)
+        cnsplSettings.m_dictOptions[key] = this.m_dictOptions[key];
+      return (object) cnsplSettings;
+    }
+
+    public virtual void LogOptions(ILogger iLogger, DBInd dbIndex)
+    {
+      this.LogOptions(iLogger, dbIndex, (ICNSPLSettings) null);
+    }
+
+    /// <summary>
+    /// With a previous settings object, logging happens only if some option changed. Values are
+    /// compared with != on object, which compares references, so boxed bools with equal values
+    /// count as changed unless both sides hold the same box. An old value that is not a
+    /// CNSPLSettings is treated as absent, so everything is logged.
+    /// </summary>
+    public virtual void LogOptions(ILogger iLogger, DBInd dbIndex, ICNSPLSettings iSettingsOld)
+    {
+      if (iLogger == null)
+        return;
+      CNSPLSettings cnsplSettings = iSettingsOld as CNSPLSettings;
+      if (cnsplSettings != null)
+      {
+        bool flag = false;
+        if (cnsplSettings.m_dictOptions.Count == this.m_dictOptions.Count)
+        {
+          foreach (PlOptionIdx key in this.m_dictOptions.Keys)
+          {
+            if (!cnsplSettings.m_dictOptions.ContainsKey(key) || cnsplSettings.m_dictOptions[key] != this.m_dictOptions[key])
+            {
+              flag = true;
+              break;
+            }
+          }
+        }
+        else
+          flag = true;
+        if (!flag)
+          return;
+      }
+      // Any failure while formatting or writing is swallowed, so logging never breaks the caller.
+      try
+      {
+        LogInfoLevel informationContent = LogInfoLevel.LogInformationContent;
+        SortedList<PlOptionIdx, object> optionsIndexes = this.GetOptionsIndexes(dbIndex);
+        if (optionsIndexes.Count <= 0)
+          return;
+        iLogger.Write("______________ PL Settings ______________", informationContent);
+        for (int index = 0; index < optionsIndexes.Count; ++index)
+        {
+          // The name is padded to 35 characters so values line up; null values print as "<null>".
+          string sLine = string.Format("{0} {1}", (object) CNSTextHelper.ExpandString(optionsIndexes.Keys[index].ToString(), 35), optionsIndexes.Values[index] == null ? (object) "<null>" : (object) optionsIndexes.Values[index].ToString());
+          iLogger.Write(sLine, informationContent);
+        }
+      }
+      catch (Exception)
+      {
+      }
+    }
+
+    /// <summary>
+    /// Only enum values 0 to 99 are searched; any name whose value lies outside that range, or any
+    /// unmatched or empty name, gives Invalid. The match is case-sensitive.
+    /// </summary>
+    public virtual PlOptionIdx ConvertToPlOptionIdx(string sOptName)
+    {
+      if (sOptName == null || sOptName == string.Empty)
+        return PlOptionIdx.Invalid;
+      for (int index = 0; index < 100; ++index)
+      {
+        if (sOptName == ((PlOptionIdx) index).ToString())
+          return (PlOptionIdx) index;
+      }
+      return PlOptionIdx.Invalid;
+    }
+  }
+}
