@@ -1166,7 +1166,7 @@ namespace Quest.Compare.Schema.Common.Pl
 		/// важно только для DB2 type DBs</summary>
 		/// <param name="sInput">входящая строка</param>
 		/// <returns>10 тип квотирования</returns>
-		public static string QuoteDouble(string sInput)
+		public static string QuoteDouble(this string sInput)
 		{
 			// Setting the ToadUseNoQuotes environment variable to "True" disables double quoting;
 			// the variable is read once at type load.
