@@ -26,7 +26,7 @@ namespace Quest.Compare.Schema.Common.Pl
         /// Starts on the shared instance so a logger built with the parameterless constructor can
         /// still write; Init keeps it when passed null.
         /// </summary>
-        private ILogger m_iLogger = Logger.LoggerInstance;
+        private ILogger m_iLogger = Quest.Compare.General.Sys.Logger.LoggerInstance;
 		private ResourceHelper	m_reshelper;
 
 		#endregion
@@ -46,9 +46,11 @@ namespace Quest.Compare.Schema.Common.Pl
 				m_iLogger = iLogger;
 			}
 
-			// Assembly.Load throws rather than returning null when the assembly cannot be found,
-			// so this line can fail and stop Init before the resource helper is set.
-			var asmDbModel = Assembly.Load("Quest.Compare.Schema.DB2.DBModel");
+			// Assembly.Load throws rather than returning null when the assembly cannot be found;
+			// an absent model assembly leaves the assembly passed in.
+			Assembly asmDbModel = null;
+			try { asmDbModel = Assembly.Load("Quest.Compare.Schema.DB2.DBModel"); }
+			catch (System.IO.FileNotFoundException) { }
 			if (asmDbModel != null)
 			{
 				// Once the DB2 model assembly loads, its resource table replaces the name passed
