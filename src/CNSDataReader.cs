@@ -997,13 +997,17 @@ namespace Quest.Compare.Schema.Common.Pl
         #region Write
 
         /// <summary>
-        /// !!! After Read(), on the last data segment, with last=true. Then Close()
+        /// !!! After Read(), on the last data segment, with last=true. Then Close(), which writes
+        /// the end mark (also when no row was written).
         /// </summary>
         /// <param name="last"></param>
         public void Write(bool last)
         {
             if (this.SnapEnabled)
             {
+                // a row follows: the file reader reads this flag before every row
+                m_bwSnap.Write(true);
+
                 // filling nulls
                 m_barNulls.SetAll(false);
                 for (int i = 0; i < m_Fields.FieldCount; i++)
@@ -1064,12 +1068,6 @@ namespace Quest.Compare.Schema.Common.Pl
                         m_bwSnap.Write((long)(-1));
                     }
                 }
-
-                // Each row ends with this flag instead of beginning with one. The file reader
-                // reads a boolean before every row, so the flag written here tells it whether
-                // another row follows. Passing true on a row that is not the last one, or skipping
-                // Write on a row, puts the stream out of step.
-                m_bwSnap.Write(last);
             }
         }
 
@@ -1163,6 +1161,9 @@ namespace Quest.Compare.Schema.Common.Pl
 
                 if (m_bwSnap != null)
                 {
+                    // no more rows
+                    m_bwSnap.Write(false);
+
                     // A writer supplied by the caller is only flushed, so the caller can keep
                     // writing to the same stream. A writer this object created is closed together
                     // with its file.
@@ -1170,6 +1171,7 @@ namespace Quest.Compare.Schema.Common.Pl
                         m_bwSnap.Flush();
                     else
                         m_bwSnap.Close();
+                    m_bwSnap = null;
                 }
 
                 m_arData = null;
@@ -1220,11 +1222,9 @@ namespace Quest.Compare.Schema.Common.Pl
         {
             CNSDataReader reader = new CNSDataReader(dt.CreateDataReader(), sSnapPath);
 
-            // This loop only calls Read and never Write, so the rows themselves are not emitted
-            // here. The file gets the header and no row records.
             try
             {
-                while (reader.Read()) ;
+                while (reader.Read()) reader.Write(false);
             }
             finally
             {
@@ -1238,7 +1238,7 @@ namespace Quest.Compare.Schema.Common.Pl
 
             try
             {
-                while (reader.Read()) ;
+                while (reader.Read()) reader.Write(false);
             }
             finally
             {
