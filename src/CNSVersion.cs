@@ -221,7 +221,7 @@ namespace Quest.Compare.Schema.Common.Pl
             }
             // A null versionSource gives 0.0.0 on this side. A null versionTarget returns
             // Int32.MaxValue.
-            return ( new CNSVersion(versionSource) ).CompareTo(versionTarget);
+            return ( new CNSVersion(versionSource ?? string.Empty) ).CompareTo(versionTarget);
         }
 
         public override string ToString()
