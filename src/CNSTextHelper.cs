@@ -130,7 +130,7 @@ namespace Quest.Compare.Schema.Common.Pl
 				if (bMatchWholeWord)
 				{
 					// check for word boundaries
-					strExp.AppendFormat(@"|((?<=\W)(?<match>{0})(?=\W))", 
+					strExp.AppendFormat(@"|((?<!\w)(?<match>{0})(?!\w))", 
 						sExpression);
 				}
 				else
@@ -856,9 +856,9 @@ namespace Quest.Compare.Schema.Common.Pl
 								index = indexSave;
 							break;
 					}
-				// Skips the second of a doubled "]]" inside an open bracket so it is not taken as
-				// a close.
-				if(sText[index] == ']' && Direction > 0 && sText[index] == ']' && countOpen > 1)
+				// Steps over the first of a doubled "]]" inside a nested bracket, so the pair counts
+				// as one close.
+				if(sText[index] == ']' && Direction > 0 && index + 1 < sText.Length && sText[index + 1] == ']' && countOpen > 1)
 					index += Direction;
 				if(sText[index] == SimbolOpen)
 					countOpen++;
