@@ -90,7 +90,7 @@ namespace Quest.Compare.Schema.Common.Pl.DataGenerator
         // constructor never sets it.
         if (TableId != null)
         {
-          sb.AppendFormat(Resources.Exc_ErrorExecutingCmd_Table, TableId.Owner.QuoteDouble(), TableId.Name.QuoteDouble());
+          sb.AppendFormat(Resources.Exc_ErrorExecutingCmd_Table, TableId.Owner.QuoteDouble() + "." + TableId.Name.QuoteDouble());
         }
 
         if (m_sCommand != null)
@@ -134,8 +134,8 @@ namespace Quest.Compare.Schema.Common.Pl.DataGenerator
 
         if (TableId != null)
         {
-          // Owner and name are each wrapped in double quotes before formatting.
-          sb.AppendFormat(Resources.Exc_ErrorGenerating_Table, TableId.Owner.QuoteDouble(), TableId.Name.QuoteDouble());
+          // The text has one place for the table: owner and name, each quoted, as "S"."T".
+          sb.AppendFormat(Resources.Exc_ErrorGenerating_Table, TableId.Owner.QuoteDouble() + "." + TableId.Name.QuoteDouble());
         }
 
         if (this.InnerException != null)

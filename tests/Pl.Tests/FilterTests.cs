@@ -274,14 +274,14 @@ namespace Pl.Tests
 		public void F3_Exception_Messages_Are_Built_From_Their_Resource_Texts()
 		{
 			var inner = new Exception("boom");
-			string sTable = string.Format(Resources.Exc_ErrorGenerating_Table, "\"S\"", "\"T\"");
+			string sTable = string.Format(Resources.Exc_ErrorGenerating_Table, "\"S\".\"T\"");
 			string sInner = string.Format(Resources.Exc_ErrorGenerating_Message, "boom");
 			Assert.Equal(Resources.Exc_ErrorGenerating_Header + sTable + sInner, new DGGenerationExeption(inner, s_table).Message);
 			Assert.Equal(Resources.Exc_ErrorGenerating_Header + sInner, new DGGenerationExeption(inner).Message);
 
 			string sCommand = "DELETE FROM T", sLong = new string('x', 10001);
 			var exec = new DGExecutionExeption(ref sCommand, inner) { TableId = s_table };
-			Assert.Equal(Resources.Exc_ErrorExecutingCmd_Header + string.Format(Resources.Exc_ErrorExecutingCmd_Table, "\"S\"", "\"T\"")
+			Assert.Equal(Resources.Exc_ErrorExecutingCmd_Header + string.Format(Resources.Exc_ErrorExecutingCmd_Table, "\"S\".\"T\"")
 				+ string.Format(Resources.Exc_ErrorExecutingCmd_Command, sCommand)
 				+ string.Format(Resources.Exc_ErrorExecutingCmd_Message, "boom"), exec.Message);
 			Assert.Equal(Resources.Exc_ErrorExecutingCmd_Header, new DGExecutionExeption(ref sLong, null).Message);
