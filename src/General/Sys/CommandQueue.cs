@@ -86,13 +86,18 @@ namespace Quest.Compare.General.Sys
 
 		/// <summary>
 		/// Aborts only the command that is running; the thread goes on with the next one.
+		/// The abort is sent once, and only while a SafeCommand is inside its own try, so its
+		/// catch always takes it and its Stop always comes.
 		/// </summary>
 		public void CancelCurrentCommand()
 		{
 			lock (m_oSync)
 			{
-				if (m_icmdCurrent != null && m_thread != null && !m_bSyncMode)
+				if (m_bCancelable && m_thread != null && !m_bSyncMode)
+				{
+					m_bCancelable = false;
 					m_thread.Abort(typeof(CommandQueue));
+				}
 			}
 		}
 
@@ -150,6 +155,19 @@ namespace Quest.Compare.General.Sys
 		/// </summary>
 		protected object m_oDisposingFlag;
 		#endregion Protected Methods
+
+		#region Internal Methods
+		/// <summary>
+		/// Called by SafeCommand.Execute on entering its try (true) and its finally (false).
+		/// </summary>
+		internal void SetCancelable(bool bCancelable)
+		{
+			lock (m_oSync)
+			{
+				m_bCancelable = bCancelable;
+			}
+		}
+		#endregion Internal Methods
 
 		#region Private Methods
 		private bool SetThreadMode(bool bSync)
@@ -233,6 +251,7 @@ namespace Quest.Compare.General.Sys
 		private ILogicalCommand m_icmdLast;
 		private bool m_bSyncMode;
 		private bool m_bClosed;
+		private bool m_bCancelable;
 		#endregion Private Members
 	}
 }

@@ -38,31 +38,42 @@ namespace Quest.Compare.General.Sys
 		{
 			ExecuteResult indResult = ExecuteResult.Failed;
 			Exception excStop = null;
+			CommandQueue cmdqueue = icmdqueue as CommandQueue;
 			try
 			{
-				if (Start != null)
-					Start(this, new CommandStartEventArgs());
-				indResult = CommandExecution(icmdqueue);
+				try
+				{
+					if (cmdqueue != null)
+						cmdqueue.SetCancelable(true);
+					if (Start != null)
+						Start(this, new CommandStartEventArgs());
+					indResult = CommandExecution(icmdqueue);
+				}
+				catch (ThreadAbortException exc)
+				{
+					excStop = exc;
+					// Only the queue's own cancel is taken back; any other abort goes on.
+					if (exc.ExceptionState as Type == typeof(CommandQueue))
+						Thread.ResetAbort();
+				}
+				catch (Exception exc)
+				{
+					excStop = exc;
+				}
 			}
-			catch (ThreadAbortException exc)
+			finally
 			{
-				excStop = exc;
-				// Only the queue's own cancel is taken back; any other abort goes on.
-				if (exc.ExceptionState as Type == typeof(CommandQueue))
-					Thread.ResetAbort();
+				// Raised in finally, after the cancel is shut off, so Stop always comes.
+				if (cmdqueue != null)
+					cmdqueue.SetCancelable(false);
+				try
+				{
+					if (Stop != null)
+						Stop(this, new CommandStopEventArgs(excStop == null ? indResult : ExecuteResult.Failed, excStop, m_logicalcmdargs));
+				}
+				catch (Exception)
+				{ }
 			}
-			catch (Exception exc)
-			{
-				excStop = exc;
-			}
-
-			try
-			{
-				if (Stop != null)
-					Stop(this, new CommandStopEventArgs(excStop == null ? indResult : ExecuteResult.Failed, excStop, m_logicalcmdargs));
-			}
-			catch (Exception)
-			{ }
 		}
 		#endregion ILogicalCommand Members
 
