@@ -216,11 +216,12 @@ namespace Pl.Tests
 		{
 			var rec = new Rec();
 			var inStop = new ManualResetEvent(false);
+			bool bCancelSeen = false;
 			TestRootManager.Entered.Reset();
 			using (var mgr = new CNSCommandManager(typeof(TestRootManager), "Cancel"))
 			{
 				mgr.StartCommandQueue();
-				mgr.LoadProject("wait", new CNSPLSettings(), rec.Stop, null, null, null);
+				mgr.LoadProject("wait", new CNSPLSettings(), (s, e) => { bCancelSeen = CommonPLHelper.IsExceptionIsThreadAbortException(e.Exception); rec.Stop(s, e); }, null, null, null);
 				mgr.GetObjectsListRM(SQLObject.Table, rec.Stop, null);
 				Assert.True(TestRootManager.Entered.WaitOne(5000));
 				mgr.CancelCurrentCommand();
@@ -236,6 +237,7 @@ namespace Pl.Tests
 			}
 			Assert.Equal(ExecuteResult.Failed, rec.Stops[0].E.Result);
 			Assert.IsType<ThreadAbortException>(rec.Stops[0].E.Exception);
+			Assert.True(bCancelSeen);
 			Assert.Equal(new object[] { SQLObject.Table, SQLObject.View, SQLObject.Index }, Enumerable.Range(1, 3).Select(i => rec.Data(i)[0]));
 			Assert.All(rec.Stops.Skip(1), s => Assert.Equal(ExecuteResult.Success, s.E.Result));
 		}

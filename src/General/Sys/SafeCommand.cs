@@ -38,6 +38,7 @@ namespace Quest.Compare.General.Sys
 		{
 			ExecuteResult indResult = ExecuteResult.Failed;
 			Exception excStop = null;
+			bool bStopped = false;
 			CommandQueue cmdqueue = icmdqueue as CommandQueue;
 			try
 			{
@@ -52,9 +53,13 @@ namespace Quest.Compare.General.Sys
 				catch (ThreadAbortException exc)
 				{
 					excStop = exc;
-					// Only the queue's own cancel is taken back; any other abort goes on.
+					// Only the queue's own cancel is taken back; any other abort goes on. Stop goes
+					// out first, while the exception still carries the queue's type as its state.
 					if (exc.ExceptionState as Type == typeof(CommandQueue))
+					{
+						bStopped = RaiseStop(cmdqueue, ExecuteResult.Failed, exc);
 						Thread.ResetAbort();
+					}
 				}
 				catch (Exception exc)
 				{
@@ -64,15 +69,8 @@ namespace Quest.Compare.General.Sys
 			finally
 			{
 				// Raised in finally, after the cancel is shut off, so Stop always comes.
-				if (cmdqueue != null)
-					cmdqueue.SetCancelable(false);
-				try
-				{
-					if (Stop != null)
-						Stop(this, new CommandStopEventArgs(excStop == null ? indResult : ExecuteResult.Failed, excStop, m_logicalcmdargs));
-				}
-				catch (Exception)
-				{ }
+				if (!bStopped)
+					RaiseStop(cmdqueue, excStop == null ? indResult : ExecuteResult.Failed, excStop);
 			}
 		}
 		#endregion ILogicalCommand Members
@@ -88,6 +86,22 @@ namespace Quest.Compare.General.Sys
 			m_logicalcmdargs = logicalcmdargs;
 		}
 		#endregion Public Methods
+
+		#region Private Methods
+		private bool RaiseStop(CommandQueue cmdqueue, ExecuteResult indResult, Exception excStop)
+		{
+			if (cmdqueue != null)
+				cmdqueue.SetCancelable(false);
+			try
+			{
+				if (Stop != null)
+					Stop(this, new CommandStopEventArgs(indResult, excStop, m_logicalcmdargs));
+			}
+			catch (Exception)
+			{ }
+			return true;
+		}
+		#endregion Private Methods
 
 		#region Protected Methods
 		protected virtual ExecuteResult CommandExecution(ICommandQueue icmdqueue)
