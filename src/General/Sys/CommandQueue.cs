@@ -187,24 +187,16 @@ namespace Quest.Compare.General.Sys
 			{
 				for (;;)
 				{
-					try
+					ILogicalCommand icmd;
+					lock (m_oSync)
 					{
-						ILogicalCommand icmd;
-						lock (m_oSync)
-						{
-							while (m_queueCmds.Count == 0 && !m_bClosed)
-								Monitor.Wait(m_oSync);
-							if (m_bClosed)
-								break;
-							icmd = m_icmdCurrent = m_queueCmds.Dequeue();
-						}
-						Run(icmd);
+						while (m_queueCmds.Count == 0 && !m_bClosed)
+							Monitor.Wait(m_oSync);
+						if (m_bClosed)
+							break;
+						icmd = m_icmdCurrent = m_queueCmds.Dequeue();
 					}
-					catch (ThreadAbortException exc) when (exc.ExceptionState as Type == typeof(CommandQueue))
-					{
-						// A cancel that came outside the command itself.
-						Thread.ResetAbort();
-					}
+					Run(icmd);
 				}
 			}
 			finally
