@@ -57,7 +57,8 @@ namespace Quest.Compare.General.Sys
 					// out first, while the exception still carries the queue's type as its state.
 					if (exc.ExceptionState as Type == typeof(CommandQueue))
 					{
-						bStopped = RaiseStop(cmdqueue, ExecuteResult.Failed, exc);
+						RaiseStop(cmdqueue, ExecuteResult.Failed, exc);
+						bStopped = true;
 						Thread.ResetAbort();
 					}
 				}
@@ -88,7 +89,7 @@ namespace Quest.Compare.General.Sys
 		#endregion Public Methods
 
 		#region Private Methods
-		private bool RaiseStop(CommandQueue cmdqueue, ExecuteResult indResult, Exception excStop)
+		private void RaiseStop(CommandQueue cmdqueue, ExecuteResult indResult, Exception excStop)
 		{
 			if (cmdqueue != null)
 				cmdqueue.SetCancelable(false);
@@ -99,7 +100,6 @@ namespace Quest.Compare.General.Sys
 			}
 			catch (Exception)
 			{ }
-			return true;
 		}
 		#endregion Private Methods
 
