@@ -797,13 +797,12 @@ namespace Quest.Compare.Schema.Common.Pl
         public virtual void CloseCurrentCmdManager()
         {
             ICNSCmdManagersFactory icnscmdmngsfctry = GetDBManagersFactory();
-            // The action depends on whether the current manager is the same object the factory
-            // returns for GetCommandManager2. If it is, FreeCommandManager1 is sent; otherwise
-            // FreeCommandManager2.
+            // The current manager is freed: FreeCommandManager2 when it is the same object the
+            // factory returns for GetCommandManager2, otherwise FreeCommandManager1.
             CNSCmdManagersAction indCNSDir = (m_icnscmdmngr == 
                 icnscmdmngsfctry.GetCommandManager(CNSCmdManagersAction.GetCommandManager2, 
                 null, null)) ? 
-                CNSCmdManagersAction.FreeCommandManager1 : CNSCmdManagersAction.FreeCommandManager2;
+                CNSCmdManagersAction.FreeCommandManager2 : CNSCmdManagersAction.FreeCommandManager1;
             icnscmdmngsfctry.Modify(indCNSDir);
         }
        #endregion

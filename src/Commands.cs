@@ -324,7 +324,8 @@ namespace Quest.Compare.Schema.Common.Pl
         public enum Data
         {
             SyncDirection = 0,
-            DependenceList = 1,
+            SelectedItems = 1,
+            DependenceList = 2,
         }
 
         public CNSCmdGetDependentObjectList(bool bDirection, IEnumerable<NodeId> selectedItems) : base(bDirection, selectedItems, null)
@@ -341,9 +342,9 @@ namespace Quest.Compare.Schema.Common.Pl
             // dependents for the current direction.
             icnsworkmanager.Direction = bDirection;
 
-            // The DependenceList slot initially holds the selected items given to the constructor;
-            // the computed list goes into slot 2.
-            IEnumerable<NodeId> selectedItems = (IEnumerable<NodeId>)cmdData[(int)Data.DependenceList];
+            // The SelectedItems slot holds the selected items given to the constructor;
+            // the computed list goes into the DependenceList slot.
+            IEnumerable<NodeId> selectedItems = (IEnumerable<NodeId>)cmdData[(int)Data.SelectedItems];
 
             var list = icnsworkmanager.GetDependentObjectsList(selectedItems);
 
@@ -359,7 +360,7 @@ namespace Quest.Compare.Schema.Common.Pl
             // generation.
             icnsworkmanager.SyncIdList = selectedItems;
             icnsworkmanager.ResolveList = list;
-            cmdData[2] = list;
+            cmdData[(int)Data.DependenceList] = list;
 
             return ExecuteResult.Success;
         }

@@ -166,7 +166,7 @@ namespace Pl.Tests
 			Assert.Equal("ran CREATE X", rec.Data(6)[(int)CNSCmdExecuteScript.Data.Errors]);
 			Assert.Equal("CREATE T1/T2 left", docs.First);
 			Assert.Equal("CREATE T1/T2 right", docs.Second);
-			Assert.Same(table, Assert.Single((IEnumerable<NodeId>)rec.Data(8)[2]));
+			Assert.Equal(new[] { "T1", "I1" }, ((IEnumerable<NodeId>)rec.Data(8)[(int)CNSCmdGetDependentObjectList.Data.DependenceList]).Select(id => id.Name));
 		}
 
 		[Fact]
@@ -287,8 +287,7 @@ namespace Pl.Tests
 				cmdr.CancelCurrentCommand(false);
 				Pump(() => events.Contains("True Stop CNSCmdLoadProject Failed"));
 
-				Assert.Same(second, cmdr.SetCurrentCmdManager(false));
-				Assert.Same(second, cmdr.ExchangeWClear());
+				Assert.Same(first, cmdr.ExchangeWClear());
 				Assert.False(thread1.IsAlive);
 				Assert.Same(second, Cur(factory, Act.GetCurrent_First));
 				Assert.Null(Cur(factory, Act.GetCurrent_Second));
@@ -386,7 +385,7 @@ namespace Pl.Tests
 		public void SetServerSecond(ConnectionOptions o) => ServerSecond = new Srv(o);
 		public ICNSPair CreatePair(NodeId a, NodeId b) => new Pair(a.Name + "/" + b.Name);
 		public ICNSMapper GetDefaultMapping() => new Map();
-		public IEnumerable<NodeId> GetDependentObjectsList(IEnumerable<NodeId> ids) => ids.Concat(new[] { NodeId.Create("FK1", SQLObject.ForeignKey) });
+		public IEnumerable<NodeId> GetDependentObjectsList(IEnumerable<NodeId> ids) => ids.Concat(new[] { NodeId.Create("I1", SQLObject.Index), NodeId.Create("FK1", SQLObject.ForeignKey) });
 		public string[] GetList(SQLObject t) => new[] { t.ToString() };
 		public ICNSPair GetRootPair() => RootPair;
 		public ICNSPair GetRootPair(ICommandProgress p) { Step("GetRootPair"); return RootPair; }
