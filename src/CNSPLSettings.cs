@@ -262,8 +262,7 @@ namespace Quest.Compare.Schema.Common.Pl
 
     /// <summary>
     /// With a previous settings object, logging happens only if some option changed. Values are
-    /// compared with != on object, which compares references, so boxed bools with equal values
-    /// count as changed unless both sides hold the same box. An old value that is not a
+    /// compared with Equals. An old value that is not a
     /// CNSPLSettings is treated as absent, so everything is logged.
     /// </summary>
     public virtual void LogOptions(ILogger iLogger, DBInd dbIndex, ICNSPLSettings iSettingsOld)
@@ -278,7 +277,7 @@ namespace Quest.Compare.Schema.Common.Pl
         {
           foreach (PlOptionIdx key in this.m_dictOptions.Keys)
           {
-            if (!cnsplSettings.m_dictOptions.ContainsKey(key) || cnsplSettings.m_dictOptions[key] != this.m_dictOptions[key])
+            if (!cnsplSettings.m_dictOptions.ContainsKey(key) || !object.Equals(cnsplSettings.m_dictOptions[key], this.m_dictOptions[key]))
             {
               flag = true;
               break;

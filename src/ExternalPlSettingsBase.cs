@@ -74,9 +74,11 @@ namespace Quest.Compare.Schema.Common.Pl
             }
             foreach( T key in m_dictSettings.Keys )
             {
-                // Keys that map to None are passed on too, unlike in SetOption. Base settings must
-                // therefore accept PlOptionIdx.None.
-                m_icnsPlSettings.SetOption(SwitchOption(key),m_dictSettings[key]);
+                // Keys that map to None are skipped, as in SetOption.
+                if( SwitchOption(key) != PlOptionIdx.None )
+                {
+                    m_icnsPlSettings.SetOption(SwitchOption(key),m_dictSettings[key]);
+                }
             }
         }
 

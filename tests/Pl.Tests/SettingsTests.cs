@@ -64,7 +64,9 @@ namespace Pl.Tests
 			Assert.False(settings.GetOptionsIndexes(DBInd.DB2).ContainsKey(PlOptionIdx.OraDisRI));
 			Assert.True(settings.GetOptionsIndexes(DBInd.SQLServer).ContainsKey(PlOptionIdx.MsSqlDisRI));
 
-			Assert.Equal(PlOptionIdx.IndPK, settings.ConvertToPlOptionIdx(PlOptionIdx.IndPK.ToString()));
+			foreach (DBInd db in Enum.GetValues(typeof(DBInd)))
+				foreach (PlOptionIdx key in settings.GetOptionsIndexes(db).Keys)
+					Assert.Equal(key, settings.ConvertToPlOptionIdx(key.ToString()));
 			Assert.Equal(PlOptionIdx.Invalid, settings.ConvertToPlOptionIdx("NoSuchOption"));
 			Assert.Equal(PlOptionIdx.Invalid, settings.ConvertToPlOptionIdx(""));
 		}
@@ -80,6 +82,7 @@ namespace Pl.Tests
 
 			logger.Lines.Clear();
 			settings.LogOptions(logger, DBInd.DB2, (ICNSPLSettings)settings.Clone());
+			new CNSPLSettings().LogOptions(logger, DBInd.DB2, new CNSPLSettings());
 			Assert.Empty(logger.Lines);
 
 			var changed = (CNSPLSettings)settings.Clone();

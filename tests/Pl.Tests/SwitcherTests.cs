@@ -37,6 +37,9 @@ namespace Pl.Tests
 
 			switcher.Init(DBInd.DB2, new ResourceHelper(typeof(CNSSwitcher).Assembly, CommonPLHelper.c_sResourcesPath));
 			Assert.Equal(Resources.SQLObject_Table, switcher.GetTypeName(SQLObject.Table));
+			Assert.Equal(Resources.SQLObject_KeyForeign, switcher.GetTypeName(SQLObject.ForeignKey));
+			Assert.Equal(Resources.SQLObject_DatabaseSet, switcher.GetTypeName(SQLObject.DBSet));
+			Assert.Equal(Resources.SQLObject_Unknown, switcher.GetTypeName(SQLObject.None));
 		}
 	}
 }
