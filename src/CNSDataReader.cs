@@ -580,6 +580,7 @@ namespace Quest.Compare.Schema.Common.Pl
                 if (m_brSnap != null && !m_bReaderPassedFromOutside)
                     m_brSnap.Close();
 
+                m_brSnap = null;
                 m_arData = null;
             }
             catch (Exception /*err*/)

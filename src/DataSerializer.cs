@@ -92,8 +92,7 @@ namespace Quest.Compare.Schema.Common.Pl
 			BitArray bits = new BitArray(_AllowDBNull);
 			byte[] ba = new byte[boolSize];
 			bits.CopyTo(ba, 0);
-			// AllowDBNull bits are written, but the reader only reads them back and never puts
-			// them on its columns.
+			// AllowDBNull bits are written; the reader puts them on its columns after the rows.
 			bw.Write(ba);
 
 			int rowCount = dt.Rows.Count;
@@ -524,6 +523,8 @@ namespace Quest.Compare.Schema.Common.Pl
 			}
 
 			dt.EndLoadData();
+			for (int i = 0; i < colCount; ++i)
+				dt.Columns[i].AllowDBNull = _AllowDBNull[i];
 			return dt;
 		}
 

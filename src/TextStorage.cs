@@ -37,6 +37,10 @@ namespace Quest.Compare.Schema.Common.Pl
         /// </summary>
         [DataMember]
         bool m_bIsNull = true;
+        /// <summary>
+        /// True while the file's text is held in m_sMemoryText for serializing.
+        /// </summary>
+        private bool m_bLoadedForSerializing;
 
 		/// <summary>
 		/// Constructor for creating.
@@ -214,6 +218,25 @@ namespace Quest.Compare.Schema.Common.Pl
 			    // If the write fails, the text is kept in memory and Text still returns it.
 			    m_sMemoryText = sValue;
 			}
+		}
+
+		/// <summary>
+		/// Text held in the file goes out through m_sMemoryText while serializing.
+		/// </summary>
+		[OnSerializing]
+		private void OnSerializing(StreamingContext context)
+		{
+			m_bLoadedForSerializing = !m_bIsNull && m_sMemoryText == null;
+			if (m_bLoadedForSerializing)
+				m_sMemoryText = LoadText();
+		}
+
+		[OnSerialized]
+		private void OnSerialized(StreamingContext context)
+		{
+			if (m_bLoadedForSerializing)
+				m_sMemoryText = null;
+			m_bLoadedForSerializing = false;
 		}
 
 		/// <summary>

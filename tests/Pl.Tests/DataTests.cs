@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Text;
 
 using Quest.Compare.Schema.Common.Pl;
@@ -108,6 +109,7 @@ namespace Pl.Tests
 					Assert.False(reader.Read());
 				}
 				finally { reader.Close(); }
+				Assert.True(reader.IsClosed);
 				AssertSameRows(dt, CNSDataFileReader.Read(sPath));
 			}
 			finally { File.Delete(sPath); }
@@ -212,6 +214,7 @@ namespace Pl.Tests
 		{
 			var dt = Table(new object[] { 1, "kept", DBNull.Value }, new object[] { 2, "old", DBNull.Value },
 				new object[] { 3, "gone", DBNull.Value });
+			dt.Columns["Id"].AllowDBNull = false;
 			dt.AcceptChanges();
 			dt.Rows[1]["Name"] = "new";
 			dt.Rows[2].Delete();
@@ -233,6 +236,7 @@ namespace Pl.Tests
 			Assert.Equal("gone", rows[2]["Name", DataRowVersion.Original]);
 			Assert.Equal(new DateTime(2022, 3, 4), rows[3]["When"]);
 			Assert.Equal(DBNull.Value, rows[0]["When"]);
+			Assert.Equal(new[] { false, true, true }, back.Tables["T"].Columns.Cast<DataColumn>().Select(c => c.AllowDBNull));
 		}
 
 		[Fact]
@@ -267,6 +271,13 @@ namespace Pl.Tests
 			var files = Directory.GetFiles(Path.GetTempPath(), "SC_*.tmp").Except(before)
 				.Where(f => File.ReadAllText(f, Encoding.Unicode) == sText).ToArray();
 			Assert.Single(files);
+			Assert.Equal(sText, storage.Text);
+
+			var serializer = new DataContractSerializer(typeof(TextStorage));
+			var ms = new MemoryStream();
+			serializer.WriteObject(ms, storage);
+			ms.Position = 0;
+			Assert.Equal(sText, ((TextStorage)serializer.ReadObject(ms)).Text);
 			Assert.Equal(sText, storage.Text);
 
 			((IDisposable)storage).Dispose();
