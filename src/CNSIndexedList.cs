@@ -42,9 +42,8 @@ namespace Quest.Compare.Schema.Common.Pl
         {
             set    
             {
-                // A key that was never added maps to index -1, so its lookup finds nothing, and
-                // the setter stores the entry under -1.
-                base[m_alDictionary.IndexOf(key)] = value;
+                // A key that was never added is registered, as in Add.
+                base[AddToDictionary(key)] = value;
             }
             get
             {

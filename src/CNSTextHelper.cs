@@ -810,9 +810,10 @@ namespace Quest.Compare.Schema.Common.Pl
 							do
 							{
 								index += Direction;
-								// The index is read before the bound check, so an unclosed quote
-								// at the text end can throw IndexOutOfRangeException.
-								if(sText[index] == '\'' || index >= sText.Length)
+								// An unclosed quote leaves no pair to find.
+								if(index < 0 || index >= sText.Length)
+									return -1;
+								if(sText[index] == '\'')
 									break;
 							} while(index >= 0);
 							break;
@@ -823,7 +824,9 @@ namespace Quest.Compare.Schema.Common.Pl
 							do
 							{
 								index += Direction;
-								if(sText[index] == '"' || index >= sText.Length)
+								if(index < 0 || index >= sText.Length)
+									return -1;
+								if(sText[index] == '"')
 									break;
 							} while(index >= 0);
 							break;
@@ -831,20 +834,24 @@ namespace Quest.Compare.Schema.Common.Pl
 							if(Direction != 1 || (indOptions & FinderOption.IgnoreTextInSqlComments) <= 0 || index <= 0 || sText[index - 1] != '-')
 								break;
 							// Skips to the end of a "--" comment; it starts after the second dash.
-							while(index++ < sText.Length)
+							while(++index < sText.Length)
 							{
 								if(sText[index] == '\n')
 									break;
 							}
+							if(index >= sText.Length)
+								return -1;
 							break;
 						case '*' :
 							if(Direction != 1 || (indOptions & FinderOption.IgnoreTextInSqlComments) <= 0 || index <= 0 || sText[index - 1] != '/')
 								break;
-							while(index++ < sText.Length)
+							while(++index < sText.Length)
 							{
 								if(sText[index] == '/' && sText[index - 1] == '*')
 									break;
 							}
+							if(index >= sText.Length)
+								return -1;
 							break;
 						case '[' :
 							if((indOptions & FinderOption.IgnoreTextInSquareBarckets) <= 0 || Direction <= 0)
@@ -1688,9 +1695,9 @@ namespace Quest.Compare.Schema.Common.Pl
 
 		public static IList<string> GenerateGroupedSchemaNameClause<T>(ICollection<T> objects, Func<T, string> getSchema, Func<T, string> getName, int maxEntries)
 		{
-			// Number of chunks of up to maxEntries; an exact multiple gives an extra chunk with no
-			// objects. maxEntries of zero throws DivideByZeroException.
-			int partCount = objects.Count / maxEntries + 1;
+			// Number of chunks of up to maxEntries, rounded up. maxEntries of zero throws
+			// DivideByZeroException.
+			int partCount = (objects.Count + maxEntries - 1) / maxEntries;
 			string[] res = new string[partCount];
 			// Sorting by schema before slicing keeps each chunk's groups in schema order.
 			List<T> sorted = (from obj in objects

@@ -98,10 +98,11 @@ namespace Quest.Compare.Schema.Common.Pl.DataGenerator
            sb.AppendFormat(Resources.Exc_ErrorExecutingCmd_Command, m_sCommand);
         }
 
-        // The inner message is added last, after the table and command.
+        // The inner message is added last, after the table and command, in the text's
+        // named {{EMessage}} place.
         if (this.InnerException != null)
         {
-          sb.AppendFormat(Resources.Exc_ErrorExecutingCmd_Message, this.InnerException.Message);
+          sb.Append(Resources.Exc_ErrorExecutingCmd_Message.Replace("{{EMessage}}", this.InnerException.Message));
         }
 
         return sb.ToString();
@@ -140,7 +141,7 @@ namespace Quest.Compare.Schema.Common.Pl.DataGenerator
 
         if (this.InnerException != null)
         {
-          sb.AppendFormat(Resources.Exc_ErrorGenerating_Message, this.InnerException.Message);
+          sb.Append(Resources.Exc_ErrorGenerating_Message.Replace("{{EMessage}}", this.InnerException.Message));
         }
 
         return sb.ToString();

@@ -275,7 +275,7 @@ namespace Pl.Tests
 		{
 			var inner = new Exception("boom");
 			string sTable = string.Format(Resources.Exc_ErrorGenerating_Table, "\"S\".\"T\"");
-			string sInner = string.Format(Resources.Exc_ErrorGenerating_Message, "boom");
+			string sInner = Resources.Exc_ErrorGenerating_Message.Replace("{{EMessage}}", "boom");
 			Assert.Equal(Resources.Exc_ErrorGenerating_Header + sTable + sInner, new DGGenerationExeption(inner, s_table).Message);
 			Assert.Equal(Resources.Exc_ErrorGenerating_Header + sInner, new DGGenerationExeption(inner).Message);
 
@@ -283,7 +283,7 @@ namespace Pl.Tests
 			var exec = new DGExecutionExeption(ref sCommand, inner) { TableId = s_table };
 			Assert.Equal(Resources.Exc_ErrorExecutingCmd_Header + string.Format(Resources.Exc_ErrorExecutingCmd_Table, "\"S\".\"T\"")
 				+ string.Format(Resources.Exc_ErrorExecutingCmd_Command, sCommand)
-				+ string.Format(Resources.Exc_ErrorExecutingCmd_Message, "boom"), exec.Message);
+				+ Resources.Exc_ErrorExecutingCmd_Message.Replace("{{EMessage}}", "boom"), exec.Message);
 			Assert.Equal(Resources.Exc_ErrorExecutingCmd_Header, new DGExecutionExeption(ref sLong, null).Message);
 		}
 

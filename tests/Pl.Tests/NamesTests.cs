@@ -247,6 +247,10 @@ namespace Pl.Tests
 			Assert.False(indexed.ContainsKey(new object()));
 			Assert.Throws<ArgumentException>(() => indexed.Add(late, "again"));
 			Assert.Throws<ArgumentNullException>(() => indexed.Add(DBNull.Value, 1));
+			var byName = new CNSIndexedList();
+			byName["gamma"] = 3;
+			byName["delta"] = 4;
+			Assert.Equal(new object[] { "gamma", "delta", 4 }, new[] { byName.GetKey(0), byName.GetKey(1), byName["delta"] });
 
 			ICNSItemsList items = new CNSItemsList { 1 };
 			Assert.Single(items);
@@ -282,9 +286,10 @@ namespace Pl.Tests
 		[Fact]
 		public void UnableToFindSqlObject_Message_Names_Type_And_Owner()
 		{
-			var exc = new UnableToFindSqlObjectException(NodeId.Create(Schema("S  "), NodeId.Create("T1", SQLObject.Table)));
-			Assert.Contains("Table", exc.Message);
-			Assert.Contains("'S'.", exc.Message);
+			NodeId table = NodeId.Create(Schema("S  "), NodeId.Create("T1", SQLObject.Table));
+			Assert.Equal(string.Format(Resources.Exc_UnableToFindObjInDb, "Table 'S'.T1", ""), new UnableToFindSqlObjectException(table).Message);
+			var exc = new UnableToFindSqlObjectException(NodeId.Create(NodeId.Create("DB1", SQLObject.SQLObject_DATABASE), table));
+			Assert.Equal(string.Format(Resources.Exc_UnableToFindObjInDb, "Table 'S'.T1", "DB1"), exc.Message);
 			Assert.Equal(string.Empty, new UnableToFindSqlObjectException(null).Message);
 		}
 	}

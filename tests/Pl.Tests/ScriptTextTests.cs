@@ -228,6 +228,9 @@ namespace Pl.Tests
 			var skip = CNSTextHelper.FinderOption.IgnoreTextInSingleQuotes | CNSTextHelper.FinderOption.IgnoreTextInSqlComments;
 			Assert.Equal(11, CNSTextHelper.FindPairBracket("(a')'--)\n b)", 0, skip));
 			Assert.Equal(7, CNSTextHelper.FindPairBracket("(/*)*/ )", 0, skip));
+			var all = skip | CNSTextHelper.FinderOption.IgnoreTextInDoubleQuotes;
+			Assert.Equal(new[] { -1, -1, -1, -1 }, new[] { "(a'b", "(a \"b", "(a --b", "(x /* y" }.Select(s => CNSTextHelper.FindPairBracket(s, 0, all)));
+			Assert.Equal(-1, CNSTextHelper.FindPairBracket("a'b)", 3, CNSTextHelper.FinderOption.IgnoreTextInSingleQuotes));
 			Assert.Throws<NotImplementedException>(() => CNSTextHelper.FindPairBracket("(a)", 2, skip));
 			Assert.Throws<ApplicationException>(() => CNSTextHelper.FindPairBracket("a", 0, none));
 		}
@@ -280,6 +283,8 @@ namespace Pl.Tests
 				CNSTextHelper.GenerateGroupedSchemaNameClause(objs, o => o.Item1, o => o.Item2));
 			Assert.Equal(new[] { "{0}='S1' AND {1} IN('a','c''d')", "{0}='S2' AND {1} IN('b')" },
 				CNSTextHelper.GenerateGroupedSchemaNameClause(objs, o => o.Item1, o => o.Item2, 2));
+			Assert.Equal(2, CNSTextHelper.GenerateGroupedSchemaNameClause(objs.Concat(objs.Take(1)).ToList(), o => o.Item1, o => o.Item2, 2).Count);
+			Assert.Empty(CNSTextHelper.GenerateGroupedSchemaNameClause(new Tuple<string, string>[0], o => o.Item1, o => o.Item2, 2));
 		}
 	}
 }
