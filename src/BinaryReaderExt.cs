@@ -14,8 +14,17 @@ namespace Quest.Compare.Schema.Common.Pl
 		static readonly BinaryFormatter formatter = new BinaryFormatter() { Binder = new Binder() };
 		class Binder : SerializationBinder
 		{
+			// The values a data column holds, and their arrays: no other type named in the data is
+			// made, and no assembly is looked up for it.
+			static readonly Type[] columnTypes = { typeof(bool), typeof(byte), typeof(sbyte), typeof(char),
+				typeof(short), typeof(ushort), typeof(int), typeof(uint), typeof(long), typeof(ulong), typeof(float),
+				typeof(double), typeof(decimal), typeof(DateTime), typeof(string), typeof(Guid), typeof(TimeSpan),
+				typeof(DateTimeOffset) };
+
 			public override Type BindToType(string assemblyName, string typeName)
 			{
+				if (!columnTypes.Any(t => t.FullName == typeName || t.FullName + "[]" == typeName))
+					throw new SerializationException("Type not allowed in the data: " + typeName);
 				Type ret = Type.GetType(typeName, aName =>
 				{
 					var i = aName.FullName.IndexOf(',');

@@ -422,11 +422,19 @@ namespace Quest.Compare.Schema.Common.Pl
             if (sSnapPath == null)
                 throw new ArgumentNullException();
 
-            // The stream opened here is owned by this reader and released by Close. If Init throws
-            // while reading the header, the file stays open.
+            // The stream opened here is owned by this reader and released by Close, or here when
+            // Init throws while reading the header.
             FileStream fs = File.OpenRead(sSnapPath);
             BinaryReader br = new BinaryReader(fs, Encoding.Unicode);
-            this.Init(br, false);
+            try
+            {
+                this.Init(br, false);
+            }
+            catch
+            {
+                br.Close();
+                throw;
+            }
         }
 
         public CNSDataFileReader(BinaryReader brSnap)
@@ -792,7 +800,16 @@ namespace Quest.Compare.Schema.Common.Pl
                 bwSnap = new BinaryWriter(fs, Encoding.Unicode);
             }
 
-            this.Init(iDataReader, bwSnap, false);
+            try
+            {
+                this.Init(iDataReader, bwSnap, false);
+            }
+            catch
+            {
+                if (bwSnap != null)
+                    bwSnap.Close();
+                throw;
+            }
         }
 
         public CNSDataReader(IDataReader iDataReader, BinaryWriter bwSnap)
@@ -1153,30 +1170,36 @@ namespace Quest.Compare.Schema.Common.Pl
             try
             {
                 // The source reader is always closed and disposed, even if the caller supplied it.
-                if (m_iDataReader != null)
+                // The snapshot is finished also when that throws.
+                try
                 {
-                    if (!m_iDataReader.IsClosed)
-                        m_iDataReader.Close();
-                    m_iDataReader.Dispose();
+                    if (m_iDataReader != null)
+                    {
+                        if (!m_iDataReader.IsClosed)
+                            m_iDataReader.Close();
+                        m_iDataReader.Dispose();
+                    }
                 }
-
-                if (m_bwSnap != null)
+                finally
                 {
-                    // no more rows
-                    m_bwSnap.Write(false);
+                    if (m_bwSnap != null)
+                    {
+                        // no more rows
+                        m_bwSnap.Write(false);
 
-                    // A writer supplied by the caller is only flushed, so the caller can keep
-                    // writing to the same stream. A writer this object created is closed together
-                    // with its file.
-                    if (m_bWriterPassedFromOutside)
-                        m_bwSnap.Flush();
-                    else
-                        m_bwSnap.Close();
-                    m_bwSnap = null;
+                        // A writer supplied by the caller is only flushed, so the caller can keep
+                        // writing to the same stream. A writer this object created is closed
+                        // together with its file.
+                        if (m_bWriterPassedFromOutside)
+                            m_bwSnap.Flush();
+                        else
+                            m_bwSnap.Close();
+                        m_bwSnap = null;
+                    }
+
+                    m_arData = null;
+                    m_oBuffer = null;
                 }
-
-                m_arData = null;
-                m_oBuffer = null;
             }
             catch (Exception /*err*/)
             { }
@@ -1201,10 +1224,14 @@ namespace Quest.Compare.Schema.Common.Pl
         {
             bool bNextResult = m_iDataReader.NextResult();
             // The next result set may have different columns, so the field table and buffers are
-            // rebuilt. When a snapshot is enabled, a second header is written in the middle of the
-            // stream, and the file reader does not expect one.
+            // rebuilt. When a snapshot is enabled, the end mark closes the rows before the next
+            // header, so each result set reads back through its own file reader on the stream.
             if (bNextResult)
+            {
+                if (this.SnapEnabled)
+                    m_bwSnap.Write(false);
                 this.InitFields();
+            }
 
             return bNextResult;
         }

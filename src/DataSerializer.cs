@@ -257,7 +257,9 @@ namespace Quest.Compare.Schema.Common.Pl
 											bw.Write((decimal)o);
 											break;
 										case TypeCode.DateTime:
-											bw.Write(((DateTime)o).ToFileTime());
+											// shifted as in a DateTime column, which ToFileTime cannot take before 1601
+											DateTime dtValue = (DateTime)o;
+											bw.Write((dtValue.Year < 1601 ? dtValue.AddYears(1601) : dtValue).ToFileTime());
 											break;
 										case TypeCode.String:
 											bw.Write((string)o);
@@ -274,6 +276,13 @@ namespace Quest.Compare.Schema.Common.Pl
 												{
 													bw.Write((byte)val.GetValue(k));
 												}
+											}
+											else
+											{
+												// Any other value, such as a Guid or a TimeSpan: -1, then the value
+												// itself.
+												bw.Write(-1L);
+												BinaryReaderExt.Write(bw, o);
 											}
 											break;
 									}
@@ -490,8 +499,15 @@ namespace Quest.Compare.Schema.Common.Pl
 											break;
 										default:
 											// An unknown runtime type code means a byte array
-											// written as a 64-bit length followed by its bytes.
-											byte[] val = new byte[br.ReadInt64()];
+											// written as a 64-bit length followed by its bytes, or
+											// -1 followed by another value.
+											long nLength = br.ReadInt64();
+											if (nLength < 0)
+											{
+												dr[i] = BinaryReaderExt.Read(br, TypeCode.Object);
+												break;
+											}
+											byte[] val = new byte[nLength];
 											for (long k = 0; k < val.Length; k++)
 											{
 												val[k] = br.ReadByte();

@@ -145,6 +145,21 @@ namespace Pl.Tests
 			AssertSameRows(Table(), CNSDataFileReader.Read(br));
 			AssertSameRows(Table(new object[] { 7, "seven", DBNull.Value }), CNSDataFileReader.Read(br));
 			Assert.Equal(ms.Length, ms.Position);
+
+			// a reader of two result sets: each reads back through its own file reader
+			var two = new DataSet();
+			two.Tables.Add(ThreeRows());
+			var second = Table(new object[] { 7, "seven", DBNull.Value });
+			second.TableName = "T2";
+			two.Tables.Add(second);
+			ms = new MemoryStream();
+			using (var copy = new CNSDataReader(two.CreateDataReader(), new BinaryWriter(ms, Encoding.Unicode)))
+				do while (copy.Read()) copy.Write(false); while (copy.NextResult());
+			ms.Position = 0;
+			br = new BinaryReader(ms, Encoding.Unicode);
+			AssertSameRows(ThreeRows(), CNSDataFileReader.Read(br));
+			AssertSameRows(second, CNSDataFileReader.Read(br));
+			Assert.Equal(ms.Length, ms.Position);
 		}
 
 		// D2
@@ -248,12 +263,15 @@ namespace Pl.Tests
 			dt.Rows.Add("five");
 			dt.Rows.Add(new byte[] { 5 });
 			dt.Rows.Add(DBNull.Value);
+			var guid = Guid.NewGuid();
+			dt.Rows.Add(guid);
+			dt.Rows.Add(TimeSpan.FromSeconds(7));
 
 			var ms = new MemoryStream();
 			DataSerializer.SerializeDataTable(ms, dt);
 			ms.Position = 0;
 			var back = DataSerializer.DeserializeTable(ms);
-			Assert.Equal(new object[] { 5, "five", new byte[] { 5 }, DBNull.Value },
+			Assert.Equal(new object[] { 5, "five", new byte[] { 5 }, DBNull.Value, guid, TimeSpan.FromSeconds(7) },
 				back.Rows.Cast<DataRow>().Select(r => r[0]).ToArray());
 			Assert.All(back.Rows.Cast<DataRow>(), r => Assert.Equal(DataRowState.Added, r.RowState));
 
@@ -341,7 +359,8 @@ namespace Pl.Tests
 		public void BinaryReaderExt_Typed_Values_And_BitArray_Bytes()
 		{
 			var values = new object[] { true, (byte)1, 'c', new DateTime(2000, 1, 2), 1.5m, 2.5, (short)-3, 4, 5L,
-				(sbyte)-6, 7.5f, "s", (ushort)8, 9u, 10UL, new List<int> { 1, 2 } };
+				(sbyte)-6, 7.5f, "s", (ushort)8, 9u, 10UL, Guid.NewGuid(), TimeSpan.FromMinutes(3), new byte[] { 1, 2 },
+				new DateTimeOffset(2000, 1, 2, 3, 4, 5, TimeSpan.FromHours(2)) };
 			var ms = new MemoryStream();
 			var bw = new BinaryWriter(ms);
 			foreach (var v in values) bw.Write(v);
@@ -357,6 +376,12 @@ namespace Pl.Tests
 			Assert.Equal(DBNull.Value, br.Read(TypeCode.DBNull));
 			Assert.Equal(new byte[] { 0xAB, 0xCD }, br.ReadBytes(2));
 			Assert.Equal(ms.Length, ms.Position);
+
+			// only the values a data column holds are made from the data
+			ms = new MemoryStream();
+			new BinaryWriter(ms).Write((object)new List<int> { 1, 2 });
+			ms.Position = 0;
+			Assert.Throws<SerializationException>(() => new BinaryReader(ms).Read(TypeCode.Object));
 
 			var bits = new BitArray(9);
 			bits[0] = true;
