@@ -1660,8 +1660,9 @@ namespace Quest.Compare.Schema.Common.Pl
 				for(int i = 0; i < Text.Length; i++)
 				{
 					char c = Text[i];
-					// Only these characters are escaped; other regex metacharacters pass through.
-					if(c == '(' | c == ')' | c == '.' | c == '&' | c == '^' | c == '*' | c == '?')
+					// Regex metacharacters (and '&') are escaped.
+					if(c == '(' | c == ')' | c == '.' | c == '&' | c == '^' | c == '*' | c == '?' | c == '+' | c == '$' |
+						c == '|' | c == '[' | c == ']' | c == '{' | c == '}' | c == '\\')
 						Result += @"\";
 					Result += c.ToString();
 				}

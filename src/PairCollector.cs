@@ -79,15 +79,13 @@ namespace Quest.Compare.Schema.Common.Pl
       bool bs1 = eSchema1Enumerator.MoveNext(), bs2 = eSchema2Enumerator.MoveNext();
       while (bs1 || bs2)
       {
-        // An exhausted List enumerator returns default as Current. The check below relies on this
-        // to treat that side as used up.
         var outerItem = eSchema1Enumerator.Current;
         var innerItem = eSchema2Enumerator.Current;
 
-        // An element equal to default, for example null, is handled as missing, so that side is
-        // ordered last. Example: outer keys 1,3 and inner keys 2,3 give (1,-), (-,2), (3,3).
-        // Duplicate keys match one-to-one in order, and the surplus comes out unpaired.
-        int n = (object.Equals(outerItem, default(TOuter)) ? 1 : (object.Equals(innerItem, default(TInner)) ? -1 : System.Math.Sign(outerKeySelector(outerItem).CompareTo(innerKeySelector(innerItem)))));
+        // A used-up side is ordered last, so the other side's rest comes out unpaired. Example:
+        // outer keys 1,3 and inner keys 2,3 give (1,-), (-,2), (3,3). Duplicate keys match
+        // one-to-one in order, and the surplus comes out unpaired.
+        int n = (!bs1 ? 1 : (!bs2 ? -1 : System.Math.Sign(outerKeySelector(outerItem).CompareTo(innerKeySelector(innerItem)))));
 
         switch (n)
         {

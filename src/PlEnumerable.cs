@@ -22,7 +22,7 @@ namespace Quest.Compare.Schema.Common.Pl
     public static IEnumerable<TSource> JoinEnum<TSource>
       (this IEnumerable<TSource> source, TSource separator) // source=[0,1,2,...]
     {
-      IEnumerator<TSource> en = source.GetEnumerator();
+      using( IEnumerator<TSource> en = source.GetEnumerator() )
       if( en.MoveNext() )
       { // use first element to preserve lazy iteration
         yield return en.Current; // first value
@@ -38,7 +38,7 @@ namespace Quest.Compare.Schema.Common.Pl
       (this IEnumerable<IEnumerable<T>> outer, T separator) // outer=[[0,1],[2],[3,4]]
     {
       // Empty inner sequences are skipped, so no two separators ever appear together.
-      IEnumerator<IEnumerable<T>> en = (from o in outer where o.Any() select o).GetEnumerator();
+      using( IEnumerator<IEnumerable<T>> en = (from o in outer where o.Any() select o).GetEnumerator() )
       if( en.MoveNext() )
       { // use first element to preserve lazy iteration
         foreach( T element in en.Current ) // first value sequence
@@ -58,14 +58,16 @@ namespace Quest.Compare.Schema.Common.Pl
     /// </summary>
     public static int CountEquals<T>(this IEnumerable<T> first, IEnumerable<T> second)
     {
-      IEnumerator<T> f1 = first.GetEnumerator(), f2 = second.GetEnumerator();
-      int n = 0;
-      // Non-short-circuit & moves both enumerators forward together on every step.
-      while(f1.MoveNext() & f2.MoveNext())
-        if (object.Equals(f1.Current, f2.Current)) 
-          ++n;
-        else break;
-      return n;
+      using( IEnumerator<T> f1 = first.GetEnumerator(), f2 = second.GetEnumerator() )
+      {
+        int n = 0;
+        // Non-short-circuit & moves both enumerators forward together on every step.
+        while(f1.MoveNext() & f2.MoveNext())
+          if (object.Equals(f1.Current, f2.Current))
+            ++n;
+          else break;
+        return n;
+      }
     }
 
     /// <summary>
@@ -75,7 +77,7 @@ namespace Quest.Compare.Schema.Common.Pl
     {
       if (!object.Equals(begin, default(T))) 
         yield return begin;
-      IEnumerator<T> en = outer.GetEnumerator();
+      using( IEnumerator<T> en = outer.GetEnumerator() )
       while(en.MoveNext())
         yield return en.Current;
       if (!object.Equals(end, default(T)))
@@ -85,18 +87,20 @@ namespace Quest.Compare.Schema.Common.Pl
     public static bool SequenceEqual<TSource>(this IEnumerable<TSource> first, IEnumerable<TSource> second, 
       Func<TSource, TSource, bool> equals)
     {
-      IEnumerator<TSource> f1 = first.GetEnumerator(), f2 = second.GetEnumerator();
-      bool m1, m2;
-      // & advances both sequences; they are equal only if both run out at the same time and every
-      // pair matched.
-      while( (m1 = f1.MoveNext()) & (m2 = f2.MoveNext()))
-        if (!equals(f1.Current,f2.Current)) return false;
-      return !(m1 | m2);
+      using( IEnumerator<TSource> f1 = first.GetEnumerator(), f2 = second.GetEnumerator() )
+      {
+        bool m1, m2;
+        // & advances both sequences; they are equal only if both run out at the same time and
+        // every pair matched.
+        while( (m1 = f1.MoveNext()) & (m2 = f2.MoveNext()))
+          if (!equals(f1.Current,f2.Current)) return false;
+        return !(m1 | m2);
+      }
     }
 
     public static IEnumerable<TSource> Concat<TSource>(this IEnumerable<TSource> source, TSource element)
     {
-      var en = source.GetEnumerator();
+      using (var en = source.GetEnumerator())
       while (en.MoveNext()) yield return en.Current;
       yield return element;
     }

@@ -267,9 +267,9 @@ namespace Quest.Compare.Schema.Common.Pl
                         m_alCheckpoints.Clear();
                         return;
                     }
-                 // Removes the given checkpoint and every later one, since their positions are now
-                 // past the end.
-                 m_alCheckpoints.RemoveRange(indCheckpointIndex, m_alCheckpoints.Count - indCheckpointIndex);
+                 // Removes every later checkpoint, since their positions are now past the end; the
+                 // given one stays at the new end, as in Rollback().
+                 m_alCheckpoints.RemoveRange(indCheckpointIndex + 1, m_alCheckpoints.Count - indCheckpointIndex - 1);
         }
         public void Append(string sBlock)
         {

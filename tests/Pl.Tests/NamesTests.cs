@@ -210,6 +210,8 @@ namespace Pl.Tests
 			var pairs = new[] { "c", "a" }.CollectPairs(new[] { "c", "b" }, s => s, (o, i) => (o ?? "-") + (i ?? "-")).ToArray();
 			Assert.Equal(new[] { "a-", "-b", "cc" }, pairs);
 			Assert.Equal(new[] { "-x" }, ((string[])null).CollectPairs(new[] { "x" }, s => s, (o, i) => (o ?? "-") + (i ?? "-")));
+			// an element equal to default (0) is paired like any other, and a used-up side ends
+			Assert.Equal(new[] { "0:0", "2:2", "3:0" }, new[] { 3, 0, 2 }.CollectPairs(new[] { 2 }, k => k, (o, i) => o + ":" + i).Take(5));
 		}
 
 		[Fact]

@@ -61,8 +61,9 @@ namespace Pl.Tests
 			Assert.Equal(new[] { "1-2;", "{no args}", "t" + NL }, sb.BuiltScriptList);
 			sb.Rollback(3);                      // not a checkpoint: ignored
 			Assert.Equal(n2 + 1 + NL.Length, sb.Length);
-			sb.Rollback(n1);                     // cuts it and every later checkpoint
-			Assert.Equal(new[] { "1-2;" }, sb.BuiltScriptList);
+			sb.Rollback(n1);                     // cuts the text after it and every later checkpoint
+			sb.Append("u;");                     // the checkpoint stays at the new end
+			Assert.Equal(new[] { "1-2;", "u;" }, sb.BuiltScriptList);
 			sb.Rollback(0);
 			Assert.Equal("", sb.BuiltScript);
 
@@ -269,6 +270,9 @@ namespace Pl.Tests
 			Assert.Equal("000AFEFF", CNSTextHelper.StringFromByteArray(bytes));
 			Assert.Equal(bytes, CNSTextHelper.StringToByteArray("000afeff"));
 			Assert.Throws<ArgumentException>(() => CNSTextHelper.StringToByteArray("abc"));
+
+			string sMeta = "a+b$[c]|{d}\\(.)";
+			Assert.Matches("^" + CNSTextHelper.FormatStringRegEx(sMeta) + "$", sMeta);
 
 			Assert.Equal("a", CNSTextHelper.TrimEndCommas("a, \r\n,"));
 			Assert.Equal("", CNSTextHelper.TrimEndBlanks(" \t"));
