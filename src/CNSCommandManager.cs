@@ -136,11 +136,11 @@ namespace Quest.Compare.Schema.Common.Pl {
       ICNSCommandQueue icnscmdqueue = GetCommandQueue();
       if(icnscmdqueue == null)
         return;
-      CNSCmdGetConnectParams cnscmdsetParams = new CNSCmdGetConnectParams(bSource);
-      cnscmdsetParams.SetCommandAgrs(logicalcmdargs);
+      CNSCmdGetConnectParams cnscmdGetParams = new CNSCmdGetConnectParams(bSource);
+      cnscmdGetParams.SetCommandAgrs(logicalcmdargs);
       if(cmdstopeventhndler != null)
-        cnscmdsetParams.Stop += cmdstopeventhndler;
-      icnscmdqueue.Enqueue(cnscmdsetParams);
+        cnscmdGetParams.Stop += cmdstopeventhndler;
+      icnscmdqueue.Enqueue(cnscmdGetParams);
     }
 
     public virtual void SetFilter(IFilterComponent filter, 
@@ -240,10 +240,10 @@ namespace Quest.Compare.Schema.Common.Pl {
       CommandStopEventHandler cmdstopeventhndler, LogicalCommandArgs logicalcmdargs) {
       ICNSCommandQueue icnscmdqueue = GetCommandQueue();
       if(icnscmdqueue == null) return;
-      CNSCmdGetSchemasList cnscmdGetDBList = new CNSCmdGetSchemasList(bSource);
-      cnscmdGetDBList.SetCommandAgrs(logicalcmdargs);
-      cnscmdGetDBList.Stop += cmdstopeventhndler;
-      icnscmdqueue.Enqueue(cnscmdGetDBList);
+      CNSCmdGetSchemasList cnscmdGetSchemasList = new CNSCmdGetSchemasList(bSource);
+      cnscmdGetSchemasList.SetCommandAgrs(logicalcmdargs);
+      cnscmdGetSchemasList.Stop += cmdstopeventhndler;
+      icnscmdqueue.Enqueue(cnscmdGetSchemasList);
     }
 
     public virtual void GetObjectsListRM(SQLObject sqlType, 
