@@ -868,10 +868,10 @@ namespace Quest.Compare.Schema.Common.Pl
                     // exists.
                     if( System.Threading.Thread.CurrentThread != m_threadOwner)
                         BeginInvoke(del, new object[] {cmd.GetType(), 
-                            e.GetMemberwiseClone(), ((object[])cmd.GetCommandData()).Clone()});
+                            e.GetMemberwiseClone(), cmd.GetCommandData().Clone()});
                     else
                         Invoke(del, new object[] {cmd.GetType(), 
-                            e, (object[])cmd.GetCommandData() });
+                            e, cmd.GetCommandData() });
                 }
             }
             catch(InvalidOperationException){}
@@ -894,7 +894,7 @@ namespace Quest.Compare.Schema.Common.Pl
                 if(IsHandleCreated)
                     Invoke(new CmdStartEventHandler(RaiseCmdStart),
                         new object[] {commnd.GetType(), 
-                        e.GetMemberwiseClone(), ((object[])commnd.GetCommandData()).Clone() });
+                        e.GetMemberwiseClone(), commnd.GetCommandData().Clone() });
             }
             catch(InvalidOperationException){}
         }
@@ -922,10 +922,10 @@ namespace Quest.Compare.Schema.Common.Pl
                     // handled this one.
                     if( System.Threading.Thread.CurrentThread != m_threadOwner)
                         BeginInvoke(del, new object[] {pgrvCmd.GetType(), 
-                            e.GetMemberwiseClone(), ((object[])((ILogicalCommand)pgrvCmd).GetCommandData()).Clone() });
+                            e.GetMemberwiseClone(), ((ILogicalCommand)pgrvCmd).GetCommandData().Clone() });
                     else
                         Invoke(del, new object[] {pgrvCmd.GetType(), 
-                            e, (object[])((ILogicalCommand)pgrvCmd).GetCommandData() });
+                            e, ((ILogicalCommand)pgrvCmd).GetCommandData() });
                 }
             }
             catch(InvalidOperationException){}
