@@ -19,7 +19,7 @@ namespace Quest.Compare.Schema.Common.Pl
 		/// change what this command applies.
 		/// </summary>
 		public CNSCmdLoadProject( string sFileName, ICNSPLSettings settings )
-			: base( sFileName, ( (ICloneable)settings ).Clone() ) {}
+			: base( sFileName, settings.Clone() ) {}
 
 		/// <summary>
 		/// Member values are the indexes of the command data items, in constructor argument order.

@@ -18,9 +18,9 @@ namespace Quest.Compare.Schema.Common.Pl
 		/// ManageMode unchanged.
 		/// </summary>
 		public CNSCmdSetPLSettings( ICNSPLSettings icnsplsettings ) 
-			: base( ((ICloneable)icnsplsettings).Clone(), null ) {}
+			: base( icnsplsettings.Clone(), null ) {}
 		public CNSCmdSetPLSettings( ICNSPLSettings icnsplsettings, ManageModeInd  indManageMode ) 
-			: base( ( (ICloneable)icnsplsettings ).Clone(), indManageMode ) {}
+			: base( icnsplsettings.Clone(), indManageMode ) {}
 
 		public enum Data
 		{
