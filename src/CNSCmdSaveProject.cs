@@ -34,8 +34,7 @@ namespace Quest.Compare.Schema.Common.Pl
 			// With no manager the command does nothing and reports failure.
 			if ( null != icnsrootModelMgr )
 			{
-				// The indexes 0 and 1 stand for Data.FileName and Data.ProjectOptions.
-				icnsrootModelMgr.SaveProject( (string)oaCmdData[0], (CNSProjectOptions)oaCmdData[1] );
+				icnsrootModelMgr.SaveProject( (string)oaCmdData[ (int)Data.FileName ], (CNSProjectOptions)oaCmdData[ (int)Data.ProjectOptions ] );
 
 				return ExecuteResult.ExecuteOK;
 			}
