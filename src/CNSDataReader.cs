@@ -417,8 +417,6 @@ namespace Quest.Compare.Schema.Common.Pl
 
         public CNSDataFileReader(string sSnapPath)
         {
-            bool bAssertOn = AssertConfig.SwitchOn;
-
             if (sSnapPath == null)
                 throw new ArgumentNullException();
 
@@ -790,8 +788,6 @@ namespace Quest.Compare.Schema.Common.Pl
 
         public CNSDataReader(IDataReader iDataReader, string sSnapPath)
         {
-            bool bAssertOn = AssertConfig.SwitchOn;
-
             BinaryWriter bwSnap = null;
 
             if (sSnapPath != null)

@@ -52,7 +52,6 @@ namespace Quest.Compare.Schema.Common.Pl.DataGenerator
     {
       get
       {
-        _ = Quest.Compare.General.SysInterfaces.AssertConfig.SwitchOn;
         return m_idictColumns;
       }
     }
@@ -66,7 +65,6 @@ namespace Quest.Compare.Schema.Common.Pl.DataGenerator
     {
       get
       {
-        _ = Quest.Compare.General.SysInterfaces.AssertConfig.SwitchOn;
         return m_bContainsForeignKeys.GetValueOrDefault();
       }
       set
