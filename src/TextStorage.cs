@@ -206,11 +206,11 @@ namespace Quest.Compare.Schema.Common.Pl
 				// FileMode.Create truncates the file, so each save replaces the previous content
 				// completely.
 				using(FileStream TempFileStream = m_FileStream = new FileStream(m_sPath, FileMode.Create, FileAccess.Write, FileShare.None))
-				using(StreamWriter sr = new StreamWriter(m_FileStream, Encoding.Unicode))
+				using(StreamWriter sw = new StreamWriter(m_FileStream, Encoding.Unicode))
 				{
 					// Saving
-					sr.Write(sValue);
-					sr.Close();
+					sw.Write(sValue);
+					sw.Close();
 				}
 			}
 			catch
