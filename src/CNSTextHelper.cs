@@ -549,13 +549,13 @@ namespace Quest.Compare.Schema.Common.Pl
 			if(MatchWords1.Count != MatchWords2.Count)
 				return false;
 			// The group number is looked up once since Groups by number is used for every match.
-			int nDoBeqinAfterEnd = sqlRegex.GroupNumberFromName(COMMENTS_GRP_NAME);
+			int nCommentsGroup = sqlRegex.GroupNumberFromName(COMMENTS_GRP_NAME);
 			for(int i = 0; i < MatchWords1.Count; i++)
 			{
 				Match match1 = MatchWords1[i];
 				Match match2 = MatchWords2[i];
 
-				if (match1.Groups[nDoBeqinAfterEnd].Success)//comments
+				if (match1.Groups[nCommentsGroup].Success)//comments
 				{
 					if (match1.Value != match2.Value)
 					{
@@ -893,43 +893,43 @@ namespace Quest.Compare.Schema.Common.Pl
 		/// <returns>True if was</returns>
 		public static bool IsFirstWord(ref string sText, string sWord)
 		{
-			int Text = 0;
+			int nPos = 0;
 			// Scanning stops where sWord could no longer fit.
 			int End = sText.Length - sWord.Length + 1;
-			while(Text < End)
+			while(nPos < End)
 			{
-				if(char.IsWhiteSpace(sText[Text]))
+				if(char.IsWhiteSpace(sText[nPos]))
 				{
-					Text++;
+					nPos++;
 					continue;
 				}
-				switch(sText[Text])
+				switch(sText[nPos])
 				{
 					// SQL comment
 					case '-' :
-						if(Text < sText.Length - 1 && sText[Text+1] == '-')
+						if(nPos < sText.Length - 1 && sText[nPos+1] == '-')
 						{
-							while(Text++ < End)
-								if(sText[Text] == '\n')
+							while(nPos++ < End)
+								if(sText[nPos] == '\n')
 									break;
-							Text++;
+							nPos++;
 							continue;
 						}
 						break;
 					// SQL comment
 					case '/' :
-						if(Text < sText.Length - 1 && sText[Text+1] == '*')
+						if(nPos < sText.Length - 1 && sText[nPos+1] == '*')
 						{
-							while(Text++ < End)
-								if(sText[Text] == '/' && sText[Text-1] == '*')
+							while(nPos++ < End)
+								if(sText[nPos] == '/' && sText[nPos-1] == '*')
 									break;
-							Text++;
+							nPos++;
 							continue;
 						}
 						break;
 				}
 				for(int i = 0; i < sWord.Length; i++)
-					if(Char.ToUpperInvariant(sText[Text+i]) != Char.ToUpperInvariant(sWord[i]))
+					if(Char.ToUpperInvariant(sText[nPos+i]) != Char.ToUpperInvariant(sWord[i]))
 						return false;
 				return true;
 			}
@@ -1683,10 +1683,10 @@ namespace Quest.Compare.Schema.Common.Pl
 			string clause = PlEnumerable.Join(
 				(from obj in objects
 				 orderby getSchema(obj)
-				 group obj by getSchema(obj) into group1
+				 group obj by getSchema(obj) into schemaGroup
 				 select string.Format("{0}={2} AND {1} IN({3})", "{0}", "{1}",
-						CNSTextHelper.QuoteSingle(group1.Key),
-							PlEnumerable.JoinToSB(group1, ",",
+						CNSTextHelper.QuoteSingle(schemaGroup.Key),
+							PlEnumerable.JoinToSB(schemaGroup, ",",
 								obj => CNSTextHelper.QuoteSingle(getName(obj)))
 					)
 				),
