@@ -1656,10 +1656,9 @@ namespace Quest.Compare.Schema.Common.Pl
 			string Result = string.Empty;
 			if(string.Compare(sText, string.Empty) != 0)
 			{
-				string Text = sText;
-				for(int i = 0; i < Text.Length; i++)
+				for(int i = 0; i < sText.Length; i++)
 				{
-					char c = Text[i];
+					char c = sText[i];
 					// Regex metacharacters (and '&') are escaped.
 					if(c == '(' | c == ')' | c == '.' | c == '&' | c == '^' | c == '*' | c == '?' | c == '+' | c == '$' |
 						c == '|' | c == '[' | c == ']' | c == '{' | c == '}' | c == '\\')
@@ -1680,7 +1679,7 @@ namespace Quest.Compare.Schema.Common.Pl
 		/// <returns>The compiled conjugated <see cref="string">condition</see>.</returns>
 		public static string GenerateGroupedSchemaNameClause<T>(IEnumerable<T> objects, Func<T, string> getSchema, Func<T, string> getName)
 		{
-			string clause = PlEnumerable.Join(
+			return PlEnumerable.Join(
 				(from obj in objects
 				 orderby getSchema(obj)
 				 group obj by getSchema(obj) into schemaGroup
@@ -1691,7 +1690,6 @@ namespace Quest.Compare.Schema.Common.Pl
 					)
 				),
 				"\r\n  OR ");
-			return clause;
 		}
 
 		public static IList<string> GenerateGroupedSchemaNameClause<T>(ICollection<T> objects, Func<T, string> getSchema, Func<T, string> getName, int maxEntries)
