@@ -15,7 +15,7 @@ namespace Quest.Compare.Schema.Common.Pl
     private static volatile string _currentSchema;
     private static volatile string _currentPath;
 
-    public IList<ICNSActionsBlock> Blocks => (IList<ICNSActionsBlock>) this.m_listBlocks;
+    public IList<ICNSActionsBlock> Blocks => this.m_listBlocks;
 
     public static string CurrentSchema
     {
@@ -38,15 +38,15 @@ namespace Quest.Compare.Schema.Common.Pl
         // starts without a schema or path left from an earlier run.
         lock (this)
         {
-          CNSScript.CurrentPath = (string) null;
-          CNSScript.CurrentSchema = (string) null;
+          CNSScript.CurrentPath = null;
+          CNSScript.CurrentSchema = null;
           // Every block must be a CNSScriptBlock; any other ICNSActionsBlock added through Blocks
           // makes the cast throw when enumerated.
           IEnumerable<CNSScriptBlock> cnsScriptBlocks = this.m_listBlocks.Cast<CNSScriptBlock>();
           // The query is enumerated twice, once for messages and once for text; all messages come
           // before all SQL. Messages are followed by a CRLF only when there are any.
-          string messages = string.Concat(cnsScriptBlocks.Select<CNSScriptBlock, string>((System.Func<CNSScriptBlock, string>) (b => b.Messages)).ToArray<string>());
-          string text = string.Concat(cnsScriptBlocks.Select<CNSScriptBlock, string>((System.Func<CNSScriptBlock, string>) (b => b.Text)).ToArray<string>());
+          string messages = string.Concat(cnsScriptBlocks.Select(b => b.Messages).ToArray());
+          string text = string.Concat(cnsScriptBlocks.Select(b => b.Text).ToArray());
           return (messages.Length > 0 ? messages + "\r\n" : string.Empty) + text;
         }
       }
@@ -58,17 +58,17 @@ namespace Quest.Compare.Schema.Common.Pl
       set => this.m_bNoTransaction = value;
     }
 
-    public void AddBlock(string sBlockName, string sBlockText) => this.m_listBlocks.Add((ICNSActionsBlock) new CNSScriptBlock(sBlockName, sBlockText));
+    public void AddBlock(string sBlockName, string sBlockText) => this.m_listBlocks.Add(new CNSScriptBlock(sBlockName, sBlockText));
 
     [System.Obsolete]
-    public void AddBlock(string sBlockName, ArrayList alBlockText) => this.m_listBlocks.Add((ICNSActionsBlock) new CNSScriptBlock(sBlockName, alBlockText));
+    public void AddBlock(string sBlockName, ArrayList alBlockText) => this.m_listBlocks.Add(new CNSScriptBlock(sBlockName, alBlockText));
 
     [System.Obsolete]
-    public void AddBlock(string sBlockName, IList<string> ilistBlockText) => this.m_listBlocks.Add((ICNSActionsBlock) new CNSScriptBlock(sBlockName, ilistBlockText));
+    public void AddBlock(string sBlockName, IList<string> ilistBlockText) => this.m_listBlocks.Add(new CNSScriptBlock(sBlockName, ilistBlockText));
 
-    public void AddBlock(string sBlockName, IList<IScriptAction> listCommands) => this.m_listBlocks.Add((ICNSActionsBlock) new CNSScriptBlock(sBlockName, listCommands));
+    public void AddBlock(string sBlockName, IList<IScriptAction> listCommands) => this.m_listBlocks.Add(new CNSScriptBlock(sBlockName, listCommands));
 
-    public void AddBlock(string sBlockName, IScriptAction command) => this.AddBlock(sBlockName, (IList<IScriptAction>) new List<IScriptAction>()
+    public void AddBlock(string sBlockName, IScriptAction command) => this.AddBlock(sBlockName, new List<IScriptAction>()
     {
       command
     });
