@@ -111,7 +111,7 @@ namespace Quest.Compare.Schema.Common.Pl
             }
             // Reading this property also records a checkpoint as a side effect.
             Checkpoint(); // get the tail out
-            var sResult = (IList<string>)new List<string>(m_alCheckpoints.Count);
+            IList<string> sResult = new List<string>(m_alCheckpoints.Count);
             string s = m_StringBuilder.ToString();
             for (int i = 0; i < m_alCheckpoints.Count; i++) {
               int start = i > 0 ? m_alCheckpoints[i - 1] : 0;
