@@ -12,8 +12,8 @@ namespace Quest.Compare.Schema.Common.Pl
 	{
 		private readonly string m_sBlockName; // block name
 		private readonly IList<IScriptAction> m_listCommands = new List<IScriptAction>(); // list of commands
-		private string m_weakText; // cached script text
-		private string m_weakMessages; // cached messages
+		private string m_sCachedText; // cached script text
+		private string m_sCachedMessages; // cached messages
 
 		private CNSScriptBlock(string sName)
 		{
@@ -66,8 +66,8 @@ namespace Quest.Compare.Schema.Common.Pl
 			{
 				string sMessages;
 				string sText = null;
-				if (m_weakText != null)
-					sText = m_weakText;
+				if (m_sCachedText != null)
+					sText = m_sCachedText;
 				if (sText != null)
 					return sText;
 				else
@@ -83,8 +83,8 @@ namespace Quest.Compare.Schema.Common.Pl
 			get
 			{
 				string sMessages = null;
-				if (m_weakMessages != null)
-					sMessages = m_weakMessages;
+				if (m_sCachedMessages != null)
+					sMessages = m_sCachedMessages;
 				if (sMessages != null)
 					return sMessages;
 				else
@@ -104,16 +104,16 @@ namespace Quest.Compare.Schema.Common.Pl
 
 			// Materialized once so each action's GetScript and Messages are read a single time and
 			// both concatenations use the same results.
-			var rest = results.ToArray();
-			script = string.Concat(rest.SelectMany(p => p.S).Where(s => s != null).ToArray());
+			var arResults = results.ToArray();
+			script = string.Concat(arResults.SelectMany(p => p.S).Where(s => s != null).ToArray());
 			messages =
-			string.Concat(rest.SelectMany(p => p.M).Where(m => m != null).Select(m => "-- " + m.Replace("\r\n", "\r\n-- ") + "\r\n").Distinct().ToArray());
+			string.Concat(arResults.SelectMany(p => p.M).Where(m => m != null).Select(m => "-- " + m.Replace("\r\n", "\r\n-- ") + "\r\n").Distinct().ToArray());
 
 			// Both caches are filled together. Neither is ever null here, since Concat yields ""
 			// for an empty list, so an empty block is computed once and then served from the
 			// cache.
-			m_weakMessages = messages;
-			m_weakText = script;
+			m_sCachedMessages = messages;
+			m_sCachedText = script;
 		}
 
 		public IList<IScriptAction> Actions//Actions not yet executed. beware for laziness.
