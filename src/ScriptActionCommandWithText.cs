@@ -15,21 +15,21 @@ namespace Quest.Compare.Schema.Common.Pl
         /// </summary>
         internal ScriptActionCommandWithText(ref string sText) 
         {
-            list.Add(sText);
+            m_listText.Add(sText);
         }
 
         public override ICNSPair Pair { get { return null; } }
 
-        private List<string> list = new List<string>(1);
+        private List<string> m_listText = new List<string>(1);
         
-        public string Text { get { return list[0]; } }
+        public string Text { get { return m_listText[0]; } }
 
         /// <summary>
         /// Returns the internal list itself; a caller that changes it changes this action.
         /// </summary>
         public override IList<string> GetScript()
         {
-            return list;
+            return m_listText;
         }
     }
 }
