@@ -112,7 +112,7 @@ namespace Quest.Compare.Schema.Common.Pl.Scripter
 					// Options with no case here map to -1, which the store treats as an invalid
 					// index, so a new ScripterOptionInd value gets no storage slot until a case is
 					// added above.
-					return (PlOptionIdx)(-1);
+					return PlOptionIdx.None;
 			}
 		}
 	}
