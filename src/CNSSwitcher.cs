@@ -24,7 +24,7 @@ namespace Quest.Compare.Schema.Common.Pl
       {
         return new object[][]{
      // SQL Object type     Progress step
-     new object[] { (SQLObject)0  ,ProgressSteps.NONE    }
+     new object[] { SQLObject.None,ProgressSteps.NONE    }
     ,new object[] { (SQLObject)2  ,(ProgressSteps)14     }
     ,new object[] { (SQLObject)1  ,(ProgressSteps)13     }
     ,new object[] { (SQLObject)38 ,(ProgressSteps)74     }
