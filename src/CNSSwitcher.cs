@@ -288,9 +288,7 @@ namespace Quest.Compare.Schema.Common.Pl
 
       string stringToSearch = "SQLObject_" + indType.ToString();
 
-      string sDisplayName = m_resHelper.GetResString(stringToSearch);
-
-      return sDisplayName;
+      return m_resHelper.GetResString(stringToSearch);
     }
 
 
@@ -447,8 +445,7 @@ namespace Quest.Compare.Schema.Common.Pl
     [DoNotUse("ImageListsColl.GetIconIndex(SQLObject object, ICNSSwitcher switcher)")]
     public int GetIconIndex(SQLObject indObjOrCollType)
     {
-      ProgressSteps indStep;
-      indStep = GetProgressStep(indObjOrCollType);
+      ProgressSteps indStep = GetProgressStep(indObjOrCollType);
       return GetIconIndex(indStep);
     }
 
