@@ -42,15 +42,15 @@ namespace Quest.Compare.Schema.Common.Pl
     {
       // Keeps the first element seen for each key and drops later ones with the same key. Element
       // order is preserved.
-      HashSet<TKey> wdict = new HashSet<TKey>();
+      HashSet<TKey> seenKeys = new HashSet<TKey>();
 
       // Runs lazily, so keys are only checked as the result is enumerated.
       foreach (TSource e in source)
       {
-        var wkey = keySelector(e);
-        if (!wdict.Contains(wkey))
+        var key = keySelector(e);
+        if (!seenKeys.Contains(key))
         {
-          wdict.Add(wkey);
+          seenKeys.Add(key);
           yield return e;
         }
       }
