@@ -138,9 +138,9 @@ namespace Quest.Compare.Schema.Common.Pl
                 m_RefObjects = new List<CNSFullIDRef>(1);
             }
             
-            foreach (var t in m_RefObjects)
+            foreach (var refObject in m_RefObjects)
             {
-                if (t.ObjectID.Equals(iRefObject))
+                if (refObject.ObjectID.Equals(iRefObject))
                 {
                     return;
                 }
