@@ -94,8 +94,8 @@ namespace Quest.Compare.Schema.Common.Pl
         // InvalidCastException here before anything is stored, and a null value throws
         // NullReferenceException.
         case PlOptionIdx.SkipMisingTriggers:
-          bool flag = (bool) oValue;
-          this.SetOption(PlOptionIdx.StrictMisingTriggers, !flag ? (object) true : (object) false);
+          bool bSkipMissingTriggers = (bool) oValue;
+          this.SetOption(PlOptionIdx.StrictMisingTriggers, !bSkipMissingTriggers ? (object) true : (object) false);
           break;
         // A char separator is stored as its one-character string, so readers can always cast
         // ScriptSeparator to string; any other type, including null, is rejected.
@@ -269,24 +269,24 @@ namespace Quest.Compare.Schema.Common.Pl
     {
       if (iLogger == null)
         return;
-      CNSPLSettings cnsplSettings = iSettingsOld as CNSPLSettings;
-      if (cnsplSettings != null)
+      CNSPLSettings cnsplSettingsOld = iSettingsOld as CNSPLSettings;
+      if (cnsplSettingsOld != null)
       {
-        bool flag = false;
-        if (cnsplSettings.m_dictOptions.Count == this.m_dictOptions.Count)
+        bool bChanged = false;
+        if (cnsplSettingsOld.m_dictOptions.Count == this.m_dictOptions.Count)
         {
           foreach (PlOptionIdx key in this.m_dictOptions.Keys)
           {
-            if (!cnsplSettings.m_dictOptions.ContainsKey(key) || !object.Equals(cnsplSettings.m_dictOptions[key], this.m_dictOptions[key]))
+            if (!cnsplSettingsOld.m_dictOptions.ContainsKey(key) || !object.Equals(cnsplSettingsOld.m_dictOptions[key], this.m_dictOptions[key]))
             {
-              flag = true;
+              bChanged = true;
               break;
             }
           }
         }
         else
-          flag = true;
-        if (!flag)
+          bChanged = true;
+        if (!bChanged)
           return;
       }
       // Any failure while formatting or writing is swallowed, so logging never breaks the caller.
