@@ -27,58 +27,58 @@ namespace Quest.Compare.Schema.Common.Pl
     /// </summary>
     private void Init()
     {
-      this.SetOption(PlOptionIdx.ScriptSeparator, (object) ";");
-      this.SetOption(PlOptionIdx.CreateScript, (object) true);
-      this.SetOption(PlOptionIdx.SqlIndent, (object) true);
-      this.SetOption(PlOptionIdx.SqlPrintUse, (object) true);
-      this.SetOption(PlOptionIdx.SqlUsePrefixes, (object) true);
-      this.SetOption(PlOptionIdx.SqlUseGo, (object) true);
-      this.SetOption(PlOptionIdx.WithCreateDatabaseOption, (object) true);
-      this.SetOption(PlOptionIdx.MsSqlCpPK, (object) false);
-      this.SetOption(PlOptionIdx.SqlUseSchema, (object) false);
-      this.SetOption(PlOptionIdx.ApplyActionsByBundle, (object) false);
-      this.SetOption(PlOptionIdx.DisableForeignKeys, (object) false);
-      this.SetOption(PlOptionIdx.DisableCheckConstraints, (object) false);
-      this.SetOption(PlOptionIdx.SkipMisingTriggers, (object) false);
-      this.SetOption(PlOptionIdx.HideProgress, (object) false);
+      this.SetOption(PlOptionIdx.ScriptSeparator, ";");
+      this.SetOption(PlOptionIdx.CreateScript, true);
+      this.SetOption(PlOptionIdx.SqlIndent, true);
+      this.SetOption(PlOptionIdx.SqlPrintUse, true);
+      this.SetOption(PlOptionIdx.SqlUsePrefixes, true);
+      this.SetOption(PlOptionIdx.SqlUseGo, true);
+      this.SetOption(PlOptionIdx.WithCreateDatabaseOption, true);
+      this.SetOption(PlOptionIdx.MsSqlCpPK, false);
+      this.SetOption(PlOptionIdx.SqlUseSchema, false);
+      this.SetOption(PlOptionIdx.ApplyActionsByBundle, false);
+      this.SetOption(PlOptionIdx.DisableForeignKeys, false);
+      this.SetOption(PlOptionIdx.DisableCheckConstraints, false);
+      this.SetOption(PlOptionIdx.SkipMisingTriggers, false);
+      this.SetOption(PlOptionIdx.HideProgress, false);
       // Enum value kept as spelled by QuotingTypeInd.
-      this.SetOption(PlOptionIdx.CpQuotingType, (object) QuotingTypeInd.Standart);
-      this.SetOption(PlOptionIdx.KeepPK, (object) true);
-      this.SetOption(PlOptionIdx.PersistentMigratedRowsChk, (object) true);
-      this.SetOption(PlOptionIdx.MsSqlCpFile, (object) false);
-      this.SetOption(PlOptionIdx.RuleCreationMethod, (object) false);
-      this.SetOption(PlOptionIdx.SpCreationMethod, (object) false);
-      this.SetOption(PlOptionIdx.SynonymCreationMethod, (object) false);
-      this.SetOption(PlOptionIdx.IndexOptionsDefaultMethod, (object) true);
-      this.SetOption(PlOptionIdx.IndOnUKCreationMethod, (object) false);
+      this.SetOption(PlOptionIdx.CpQuotingType, QuotingTypeInd.Standart);
+      this.SetOption(PlOptionIdx.KeepPK, true);
+      this.SetOption(PlOptionIdx.PersistentMigratedRowsChk, true);
+      this.SetOption(PlOptionIdx.MsSqlCpFile, false);
+      this.SetOption(PlOptionIdx.RuleCreationMethod, false);
+      this.SetOption(PlOptionIdx.SpCreationMethod, false);
+      this.SetOption(PlOptionIdx.SynonymCreationMethod, false);
+      this.SetOption(PlOptionIdx.IndexOptionsDefaultMethod, true);
+      this.SetOption(PlOptionIdx.IndOnUKCreationMethod, false);
       // ScriptInUnicode holds an Encoding object, not a bool; GetOptionsIndexes reads it with
       // GetOption for that reason.
-      this.SetOption(PlOptionIdx.ScriptInUnicode, (object) System.Text.Encoding.Unicode);
-      this.SetOption(PlOptionIdx.DefaultCreationMethod, (object) false);
-      this.SetOption(PlOptionIdx.IndOnPKCreationMethod, (object) false);
-      this.SetOption(PlOptionIdx.OptimizeRecreating, (object) true);
-      this.SetOption(PlOptionIdx.ReuseTransNames, (object) true);
+      this.SetOption(PlOptionIdx.ScriptInUnicode, System.Text.Encoding.Unicode);
+      this.SetOption(PlOptionIdx.DefaultCreationMethod, false);
+      this.SetOption(PlOptionIdx.IndOnPKCreationMethod, false);
+      this.SetOption(PlOptionIdx.OptimizeRecreating, true);
+      this.SetOption(PlOptionIdx.ReuseTransNames, true);
       // Null values are stored as real entries, so ContainsOption is true for them while
       // TypeOfOption returns null.
-      this.SetOption(PlOptionIdx.ObjectWisePrint, (object) null);
-      this.SetOption(PlOptionIdx.AllObjectWisePrint, (object) null);
-      this.SetOption(PlOptionIdx.PrintObjectWiseScript, (object) null);
-      this.SetOption(PlOptionIdx.PatternSchemaOwner, (object) string.Empty);
-      this.SetOption(PlOptionIdx.PatternTableSchema, (object) string.Empty);
-      this.SetOption(PlOptionIdx.PatternTable, (object) string.Empty);
-      this.SetOption(PlOptionIdx.PatternColumnName, (object) string.Empty);
-      this.SetOption(PlOptionIdx.PatternCommand, (object) string.Empty);
-      this.SetOption(PlOptionIdx.AskBeforeExecute, (object) false);
-      this.SetOption(PlOptionIdx.ForceApplyScriptTemplates, (object) false);
-      this.SetOption(PlOptionIdx.DecalarationsStageForSchema, (object) false);
-      this.SetOption(PlOptionIdx.SkipGrantsForMySql, (object) false);
-      this.SetOption(PlOptionIdx.StartLoggingMessages, (object) true);
-      this.SetOption(PlOptionIdx.IndApplyIndxsInOptDifferentCases, (object) false);
-      this.SetOption(PlOptionIdx.IndApplyIndxsInOptASVol, (object) true);
-      this.SetOption(PlOptionIdx.NoColumnIdentityBreak, (object) false);
-      this.SetOption(PlOptionIdx.NoColumnIdentityBreakSimple, (object) true);
-      this.SetOption(PlOptionIdx.MsSqlCpFK, (object) false);
-      this.SetOption(PlOptionIdx.MsSqlCpChk, (object) false);
+      this.SetOption(PlOptionIdx.ObjectWisePrint, null);
+      this.SetOption(PlOptionIdx.AllObjectWisePrint, null);
+      this.SetOption(PlOptionIdx.PrintObjectWiseScript, null);
+      this.SetOption(PlOptionIdx.PatternSchemaOwner, string.Empty);
+      this.SetOption(PlOptionIdx.PatternTableSchema, string.Empty);
+      this.SetOption(PlOptionIdx.PatternTable, string.Empty);
+      this.SetOption(PlOptionIdx.PatternColumnName, string.Empty);
+      this.SetOption(PlOptionIdx.PatternCommand, string.Empty);
+      this.SetOption(PlOptionIdx.AskBeforeExecute, false);
+      this.SetOption(PlOptionIdx.ForceApplyScriptTemplates, false);
+      this.SetOption(PlOptionIdx.DecalarationsStageForSchema, false);
+      this.SetOption(PlOptionIdx.SkipGrantsForMySql, false);
+      this.SetOption(PlOptionIdx.StartLoggingMessages, true);
+      this.SetOption(PlOptionIdx.IndApplyIndxsInOptDifferentCases, false);
+      this.SetOption(PlOptionIdx.IndApplyIndxsInOptASVol, true);
+      this.SetOption(PlOptionIdx.NoColumnIdentityBreak, false);
+      this.SetOption(PlOptionIdx.NoColumnIdentityBreakSimple, true);
+      this.SetOption(PlOptionIdx.MsSqlCpFK, false);
+      this.SetOption(PlOptionIdx.MsSqlCpChk, false);
     }
 
     /// <summary>
@@ -95,18 +95,18 @@ namespace Quest.Compare.Schema.Common.Pl
         // NullReferenceException.
         case PlOptionIdx.SkipMisingTriggers:
           bool bSkipMissingTriggers = (bool) oValue;
-          this.SetOption(PlOptionIdx.StrictMisingTriggers, !bSkipMissingTriggers ? (object) true : (object) false);
+          this.SetOption(PlOptionIdx.StrictMisingTriggers, !bSkipMissingTriggers);
           break;
         // A char separator is stored as its one-character string, so readers can always cast
         // ScriptSeparator to string; any other type, including null, is rejected.
         case PlOptionIdx.ScriptSeparator:
           if (oValue is char)
           {
-            oValue = (object) oValue.ToString();
+            oValue = oValue.ToString();
             break;
           }
           if (!(oValue is string))
-            throw new ArgumentException("Wrong option type for " + ((object) indOption).ToString(), nameof (oValue));
+            throw new ArgumentException("Wrong option type for " + indOption.ToString(), nameof (oValue));
           break;
       }
       this.m_dictOptions[indOption] = oValue;
@@ -115,7 +115,7 @@ namespace Quest.Compare.Schema.Common.Pl
     /// <summary>
     /// Returns null both for an unknown key and for a key stored as null.
     /// </summary>
-    public virtual object GetOption(PlOptionIdx indOption) => !this.m_dictOptions.ContainsKey(indOption) ? (object) null : this.m_dictOptions[indOption];
+    public virtual object GetOption(PlOptionIdx indOption) => !this.m_dictOptions.ContainsKey(indOption) ? null : this.m_dictOptions[indOption];
 
     [DebuggerStepThrough]
     public virtual bool GetBoolean(PlOptionIdx indOption)
@@ -138,7 +138,7 @@ namespace Quest.Compare.Schema.Common.Pl
 
     public virtual Type TypeOfOption(PlOptionIdx indOption)
     {
-      return !this.m_dictOptions.ContainsKey(indOption) || this.m_dictOptions[indOption] == null ? (Type) null : this.m_dictOptions[indOption].GetType();
+      return !this.m_dictOptions.ContainsKey(indOption) || this.m_dictOptions[indOption] == null ? null : this.m_dictOptions[indOption].GetType();
     }
 
     /// <summary>
@@ -173,70 +173,70 @@ namespace Quest.Compare.Schema.Common.Pl
     public virtual SortedList<PlOptionIdx, object> GetOptionsIndexes(DBInd dbIndex)
     {
       SortedList<PlOptionIdx, object> optionsIndexes = new SortedList<PlOptionIdx, object>();
-      optionsIndexes.Add(PlOptionIdx.IndOverWrite, (object) this.GetBoolean(PlOptionIdx.IndOverWrite));
-      optionsIndexes.Add(PlOptionIdx.IndIgnoreDupKey, (object) this.GetBoolean(PlOptionIdx.IndIgnoreDupKey));
-      optionsIndexes.Add(PlOptionIdx.IndUnique, (object) this.GetBoolean(PlOptionIdx.IndUnique));
-      optionsIndexes.Add(PlOptionIdx.SkipMisingTriggers, (object) this.GetBoolean(PlOptionIdx.SkipMisingTriggers));
-      optionsIndexes.Add(PlOptionIdx.IndPK, (object) this.GetBoolean(PlOptionIdx.IndPK));
-      optionsIndexes.Add(PlOptionIdx.IndCheckConstraints, (object) this.GetBoolean(PlOptionIdx.IndCheckConstraints));
-      optionsIndexes.Add(PlOptionIdx.IndDefault, (object) this.GetBoolean(PlOptionIdx.IndDefault));
-      optionsIndexes.Add(PlOptionIdx.CreateScript, (object) this.GetBoolean(PlOptionIdx.CreateScript));
-      optionsIndexes.Add(PlOptionIdx.IndProcedures, (object) this.GetBoolean(PlOptionIdx.IndProcedures));
-      optionsIndexes.Add(PlOptionIdx.SqlPrintUse, (object) this.GetBoolean(PlOptionIdx.SqlPrintUse));
-      optionsIndexes.Add(PlOptionIdx.IndApplyIndxsInOptDifferentCases, (object) this.GetBoolean(PlOptionIdx.IndApplyIndxsInOptDifferentCases));
-      optionsIndexes.Add(PlOptionIdx.IndApplyIndxsInOptASVol, (object) this.GetBoolean(PlOptionIdx.IndApplyIndxsInOptASVol));
-      optionsIndexes.Add(PlOptionIdx.SqlIndent, (object) this.GetBoolean(PlOptionIdx.SqlIndent));
+      optionsIndexes.Add(PlOptionIdx.IndOverWrite, this.GetBoolean(PlOptionIdx.IndOverWrite));
+      optionsIndexes.Add(PlOptionIdx.IndIgnoreDupKey, this.GetBoolean(PlOptionIdx.IndIgnoreDupKey));
+      optionsIndexes.Add(PlOptionIdx.IndUnique, this.GetBoolean(PlOptionIdx.IndUnique));
+      optionsIndexes.Add(PlOptionIdx.SkipMisingTriggers, this.GetBoolean(PlOptionIdx.SkipMisingTriggers));
+      optionsIndexes.Add(PlOptionIdx.IndPK, this.GetBoolean(PlOptionIdx.IndPK));
+      optionsIndexes.Add(PlOptionIdx.IndCheckConstraints, this.GetBoolean(PlOptionIdx.IndCheckConstraints));
+      optionsIndexes.Add(PlOptionIdx.IndDefault, this.GetBoolean(PlOptionIdx.IndDefault));
+      optionsIndexes.Add(PlOptionIdx.CreateScript, this.GetBoolean(PlOptionIdx.CreateScript));
+      optionsIndexes.Add(PlOptionIdx.IndProcedures, this.GetBoolean(PlOptionIdx.IndProcedures));
+      optionsIndexes.Add(PlOptionIdx.SqlPrintUse, this.GetBoolean(PlOptionIdx.SqlPrintUse));
+      optionsIndexes.Add(PlOptionIdx.IndApplyIndxsInOptDifferentCases, this.GetBoolean(PlOptionIdx.IndApplyIndxsInOptDifferentCases));
+      optionsIndexes.Add(PlOptionIdx.IndApplyIndxsInOptASVol, this.GetBoolean(PlOptionIdx.IndApplyIndxsInOptASVol));
+      optionsIndexes.Add(PlOptionIdx.SqlIndent, this.GetBoolean(PlOptionIdx.SqlIndent));
       optionsIndexes.Add(PlOptionIdx.ScriptInUnicode, this.GetOption(PlOptionIdx.ScriptInUnicode));
       switch (dbIndex)
       {
         case DBInd.Oracle:
-          optionsIndexes.Add(PlOptionIdx.OraDisRI, (object) this.GetBoolean(PlOptionIdx.OraDisRI));
-          optionsIndexes.Add(PlOptionIdx.OraDisChk, (object) this.GetBoolean(PlOptionIdx.OraDisChk));
-          optionsIndexes.Add(PlOptionIdx.OraDisRule, (object) this.GetBoolean(PlOptionIdx.OraDisRule));
-          optionsIndexes.Add(PlOptionIdx.OraDisTrg, (object) this.GetBoolean(PlOptionIdx.OraDisTrg));
-          optionsIndexes.Add(PlOptionIdx.OraSkipMissIndes, (object) this.GetBoolean(PlOptionIdx.OraSkipMissIndes));
-          optionsIndexes.Add(PlOptionIdx.OraSkipMissPK, (object) this.GetBoolean(PlOptionIdx.OraSkipMissPK));
-          optionsIndexes.Add(PlOptionIdx.OraSkipMissFK, (object) this.GetBoolean(PlOptionIdx.OraSkipMissFK));
-          optionsIndexes.Add(PlOptionIdx.OraSkipMissUnqiue, (object) this.GetBoolean(PlOptionIdx.OraSkipMissUnqiue));
-          optionsIndexes.Add(PlOptionIdx.OraSkipMissDefaults, (object) this.GetBoolean(PlOptionIdx.OraSkipMissDefaults));
-          optionsIndexes.Add(PlOptionIdx.OraSkipMissChk, (object) this.GetBoolean(PlOptionIdx.OraSkipMissChk));
-          optionsIndexes.Add(PlOptionIdx.OraDelExtraProcObj, (object) this.GetBoolean(PlOptionIdx.OraDelExtraProcObj));
+          optionsIndexes.Add(PlOptionIdx.OraDisRI, this.GetBoolean(PlOptionIdx.OraDisRI));
+          optionsIndexes.Add(PlOptionIdx.OraDisChk, this.GetBoolean(PlOptionIdx.OraDisChk));
+          optionsIndexes.Add(PlOptionIdx.OraDisRule, this.GetBoolean(PlOptionIdx.OraDisRule));
+          optionsIndexes.Add(PlOptionIdx.OraDisTrg, this.GetBoolean(PlOptionIdx.OraDisTrg));
+          optionsIndexes.Add(PlOptionIdx.OraSkipMissIndes, this.GetBoolean(PlOptionIdx.OraSkipMissIndes));
+          optionsIndexes.Add(PlOptionIdx.OraSkipMissPK, this.GetBoolean(PlOptionIdx.OraSkipMissPK));
+          optionsIndexes.Add(PlOptionIdx.OraSkipMissFK, this.GetBoolean(PlOptionIdx.OraSkipMissFK));
+          optionsIndexes.Add(PlOptionIdx.OraSkipMissUnqiue, this.GetBoolean(PlOptionIdx.OraSkipMissUnqiue));
+          optionsIndexes.Add(PlOptionIdx.OraSkipMissDefaults, this.GetBoolean(PlOptionIdx.OraSkipMissDefaults));
+          optionsIndexes.Add(PlOptionIdx.OraSkipMissChk, this.GetBoolean(PlOptionIdx.OraSkipMissChk));
+          optionsIndexes.Add(PlOptionIdx.OraDelExtraProcObj, this.GetBoolean(PlOptionIdx.OraDelExtraProcObj));
           break;
         case DBInd.SQLServer:
         case DBInd.SQLServer2005:
-          optionsIndexes.Add(PlOptionIdx.MsSqlDisRI, (object) this.GetBoolean(PlOptionIdx.MsSqlDisRI));
-          optionsIndexes.Add(PlOptionIdx.MsSqlDisChk, (object) this.GetBoolean(PlOptionIdx.MsSqlDisChk));
-          optionsIndexes.Add(PlOptionIdx.MsSqlDisRule, (object) this.GetBoolean(PlOptionIdx.MsSqlDisRule));
-          optionsIndexes.Add(PlOptionIdx.MsSqlDisTrg, (object) this.GetBoolean(PlOptionIdx.MsSqlDisTrg));
-          optionsIndexes.Add(PlOptionIdx.MsSqlAnsiNull, (object) this.GetBoolean(PlOptionIdx.MsSqlAnsiNull));
-          optionsIndexes.Add(PlOptionIdx.MsSqlCpColStat, (object) this.GetBoolean(PlOptionIdx.MsSqlCpColStat));
-          optionsIndexes.Add(PlOptionIdx.MsSqlCpDrIdx, (object) this.GetBoolean(PlOptionIdx.MsSqlCpDrIdx));
-          optionsIndexes.Add(PlOptionIdx.MsSqlCpFG, (object) this.GetBoolean(PlOptionIdx.MsSqlCpFG));
-          optionsIndexes.Add(PlOptionIdx.MsSqlCpFile, (object) this.GetBoolean(PlOptionIdx.MsSqlCpFile));
-          optionsIndexes.Add(PlOptionIdx.MsSqlCpPK, (object) this.GetBoolean(PlOptionIdx.MsSqlCpPK));
-          optionsIndexes.Add(PlOptionIdx.MsSqlCpFK, (object) this.GetBoolean(PlOptionIdx.MsSqlCpFK));
-          optionsIndexes.Add(PlOptionIdx.MsSqlCpChk, (object) this.GetBoolean(PlOptionIdx.MsSqlCpChk));
-          optionsIndexes.Add(PlOptionIdx.MsSqlCpDef, (object) this.GetBoolean(PlOptionIdx.MsSqlCpDef));
-          optionsIndexes.Add(PlOptionIdx.SqlUseSchema, (object) this.GetBoolean(PlOptionIdx.SqlUseSchema));
-          optionsIndexes.Add(PlOptionIdx.MsSqlCpUseDB, (object) this.GetBoolean(PlOptionIdx.MsSqlCpUseDB));
-          optionsIndexes.Add(PlOptionIdx.DisableForeignKeys, (object) this.GetBoolean(PlOptionIdx.DisableForeignKeys));
-          optionsIndexes.Add(PlOptionIdx.ApplyActionsByBundle, (object) this.GetBoolean(PlOptionIdx.ApplyActionsByBundle));
-          optionsIndexes.Add(PlOptionIdx.DisableCheckConstraints, (object) this.GetBoolean(PlOptionIdx.DisableCheckConstraints));
+          optionsIndexes.Add(PlOptionIdx.MsSqlDisRI, this.GetBoolean(PlOptionIdx.MsSqlDisRI));
+          optionsIndexes.Add(PlOptionIdx.MsSqlDisChk, this.GetBoolean(PlOptionIdx.MsSqlDisChk));
+          optionsIndexes.Add(PlOptionIdx.MsSqlDisRule, this.GetBoolean(PlOptionIdx.MsSqlDisRule));
+          optionsIndexes.Add(PlOptionIdx.MsSqlDisTrg, this.GetBoolean(PlOptionIdx.MsSqlDisTrg));
+          optionsIndexes.Add(PlOptionIdx.MsSqlAnsiNull, this.GetBoolean(PlOptionIdx.MsSqlAnsiNull));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpColStat, this.GetBoolean(PlOptionIdx.MsSqlCpColStat));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpDrIdx, this.GetBoolean(PlOptionIdx.MsSqlCpDrIdx));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpFG, this.GetBoolean(PlOptionIdx.MsSqlCpFG));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpFile, this.GetBoolean(PlOptionIdx.MsSqlCpFile));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpPK, this.GetBoolean(PlOptionIdx.MsSqlCpPK));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpFK, this.GetBoolean(PlOptionIdx.MsSqlCpFK));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpChk, this.GetBoolean(PlOptionIdx.MsSqlCpChk));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpDef, this.GetBoolean(PlOptionIdx.MsSqlCpDef));
+          optionsIndexes.Add(PlOptionIdx.SqlUseSchema, this.GetBoolean(PlOptionIdx.SqlUseSchema));
+          optionsIndexes.Add(PlOptionIdx.MsSqlCpUseDB, this.GetBoolean(PlOptionIdx.MsSqlCpUseDB));
+          optionsIndexes.Add(PlOptionIdx.DisableForeignKeys, this.GetBoolean(PlOptionIdx.DisableForeignKeys));
+          optionsIndexes.Add(PlOptionIdx.ApplyActionsByBundle, this.GetBoolean(PlOptionIdx.ApplyActionsByBundle));
+          optionsIndexes.Add(PlOptionIdx.DisableCheckConstraints, this.GetBoolean(PlOptionIdx.DisableCheckConstraints));
           // The separator is passed through as its stored string, not as a bool.
           optionsIndexes.Add(PlOptionIdx.ScriptSeparator, this.GetOption(PlOptionIdx.ScriptSeparator));
-          optionsIndexes.Add(PlOptionIdx.ApplyPKasIndex, (object) this.GetBoolean(PlOptionIdx.ApplyPKasIndex));
-          optionsIndexes.Add(PlOptionIdx.KeepPK, (object) this.GetBoolean(PlOptionIdx.KeepPK));
-          optionsIndexes.Add(PlOptionIdx.SkipGrantsForMySql, (object) this.GetBoolean(PlOptionIdx.SkipGrantsForMySql));
-          optionsIndexes.Add(PlOptionIdx.PersistentMigratedRowsChk, (object) this.GetBoolean(PlOptionIdx.PersistentMigratedRowsChk));
-          optionsIndexes.Add(PlOptionIdx.SpCreationMethod, (object) this.GetBoolean(PlOptionIdx.SpCreationMethod));
-          optionsIndexes.Add(PlOptionIdx.SynonymCreationMethod, (object) this.GetBoolean(PlOptionIdx.SynonymCreationMethod));
-          optionsIndexes.Add(PlOptionIdx.IndexOptionsDefaultMethod, (object) this.GetBoolean(PlOptionIdx.IndexOptionsDefaultMethod));
-          optionsIndexes.Add(PlOptionIdx.DefaultCreationMethod, (object) this.GetBoolean(PlOptionIdx.DefaultCreationMethod));
-          optionsIndexes.Add(PlOptionIdx.RuleCreationMethod, (object) this.GetBoolean(PlOptionIdx.RuleCreationMethod));
-          optionsIndexes.Add(PlOptionIdx.IndOnPKCreationMethod, (object) this.GetBoolean(PlOptionIdx.IndOnPKCreationMethod));
-          optionsIndexes.Add(PlOptionIdx.IndOnUKCreationMethod, (object) this.GetBoolean(PlOptionIdx.IndOnUKCreationMethod));
-          optionsIndexes.Add(PlOptionIdx.ForceApplyScriptTemplates, (object) this.GetBoolean(PlOptionIdx.ForceApplyScriptTemplates));
-          optionsIndexes.Add(PlOptionIdx.OptimizeRecreating, (object) this.GetBoolean(PlOptionIdx.OptimizeRecreating));
+          optionsIndexes.Add(PlOptionIdx.ApplyPKasIndex, this.GetBoolean(PlOptionIdx.ApplyPKasIndex));
+          optionsIndexes.Add(PlOptionIdx.KeepPK, this.GetBoolean(PlOptionIdx.KeepPK));
+          optionsIndexes.Add(PlOptionIdx.SkipGrantsForMySql, this.GetBoolean(PlOptionIdx.SkipGrantsForMySql));
+          optionsIndexes.Add(PlOptionIdx.PersistentMigratedRowsChk, this.GetBoolean(PlOptionIdx.PersistentMigratedRowsChk));
+          optionsIndexes.Add(PlOptionIdx.SpCreationMethod, this.GetBoolean(PlOptionIdx.SpCreationMethod));
+          optionsIndexes.Add(PlOptionIdx.SynonymCreationMethod, this.GetBoolean(PlOptionIdx.SynonymCreationMethod));
+          optionsIndexes.Add(PlOptionIdx.IndexOptionsDefaultMethod, this.GetBoolean(PlOptionIdx.IndexOptionsDefaultMethod));
+          optionsIndexes.Add(PlOptionIdx.DefaultCreationMethod, this.GetBoolean(PlOptionIdx.DefaultCreationMethod));
+          optionsIndexes.Add(PlOptionIdx.RuleCreationMethod, this.GetBoolean(PlOptionIdx.RuleCreationMethod));
+          optionsIndexes.Add(PlOptionIdx.IndOnPKCreationMethod, this.GetBoolean(PlOptionIdx.IndOnPKCreationMethod));
+          optionsIndexes.Add(PlOptionIdx.IndOnUKCreationMethod, this.GetBoolean(PlOptionIdx.IndOnUKCreationMethod));
+          optionsIndexes.Add(PlOptionIdx.ForceApplyScriptTemplates, this.GetBoolean(PlOptionIdx.ForceApplyScriptTemplates));
+          optionsIndexes.Add(PlOptionIdx.OptimizeRecreating, this.GetBoolean(PlOptionIdx.OptimizeRecreating));
           break;
       }
       return optionsIndexes;
@@ -252,12 +252,12 @@ namespace Quest.Compare.Schema.Common.Pl
       CNSPLSettings cnsplSettings = new CNSPLSettings();
       foreach (PlOptionIdx key in this.m_dictOptions.Keys)
         cnsplSettings.m_dictOptions[key] = this.m_dictOptions[key];
-      return (object) cnsplSettings;
+      return cnsplSettings;
     }
 
     public virtual void LogOptions(ILogger iLogger, DBInd dbIndex)
     {
-      this.LogOptions(iLogger, dbIndex, (ICNSPLSettings) null);
+      this.LogOptions(iLogger, dbIndex, null);
     }
 
     /// <summary>
@@ -300,7 +300,7 @@ namespace Quest.Compare.Schema.Common.Pl
         for (int index = 0; index < optionsIndexes.Count; ++index)
         {
           // The name is padded to 35 characters so values line up; null values print as "<null>".
-          string sLine = string.Format("{0} {1}", (object) CNSTextHelper.ExpandString(optionsIndexes.Keys[index].ToString(), 35), optionsIndexes.Values[index] == null ? (object) "<null>" : (object) optionsIndexes.Values[index].ToString());
+          string sLine = string.Format("{0} {1}", CNSTextHelper.ExpandString(optionsIndexes.Keys[index].ToString(), 35), optionsIndexes.Values[index] == null ? "<null>" : optionsIndexes.Values[index].ToString());
           iLogger.Write(sLine, informationContent);
         }
       }
