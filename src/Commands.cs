@@ -318,7 +318,7 @@ namespace Quest.Compare.Schema.Common.Pl
     }
     #endregion
 
-    #region CNSCmGetDependentObjectList
+    #region CNSCmdGetDependentObjectList
     public class CNSCmdGetDependentObjectList : CNSCommand
     {
         public enum Data
@@ -414,7 +414,7 @@ namespace Quest.Compare.Schema.Common.Pl
     }
     #endregion
 
-    #region CNSCmdGetNodesSyncScript
+    #region CNSCmdGetNodeSyncScript
     /// <summary>
     /// This generates the synchronisation script for a single node and appends it to the caller's
     /// builder. Any exception is turned into Failed.
