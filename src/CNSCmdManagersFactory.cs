@@ -15,9 +15,9 @@ namespace Quest.Compare.Schema.Common.Pl
 	{
 		#region Constructors
 		public CNSCmdManagersFactory() : this( null ) {}
-		public CNSCmdManagersFactory( Type sqlsrvstypesDefault )
+		public CNSCmdManagersFactory( Type typeRootMngerDefault )
 		{
-			m_typeRootMngerDefault = sqlsrvstypesDefault;
+			m_typeRootMngerDefault = typeRootMngerDefault;
 		}
 
 		#endregion Constructors
